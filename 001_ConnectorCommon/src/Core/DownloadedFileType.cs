@@ -1,0 +1,43 @@
+namespace Connector.Common.Core
+{
+	/// <summary>
+	/// Тип загружаемого файла
+	/// </summary>
+	public enum DownloadedFileType
+	{
+		/// <summary>
+		/// Архив(основной)
+		/// </summary>
+		Archive,
+
+		/// <summary>
+		/// Документ(основное содержимое)
+		/// </summary>
+		Content,
+
+		/// <summary>
+		/// Приложение (Pdf)
+		/// </summary>
+		Pdf,
+
+		/// <summary>
+		/// Протокол
+		/// </summary>
+		Protocol,
+
+		/// <summary>
+		/// Извещение
+		/// </summary>
+		Ticket,
+
+		/// <summary>
+		/// Файл открепленной подписи
+		/// </summary>
+		Sign,
+
+		/// <summary>
+		/// Доверенность
+		/// </summary>
+		Mchd
+	}
+}

@@ -1,0 +1,23 @@
+namespace CourierPlatform.Core.Courier
+{
+    using Syletro.Eds.Api;
+
+    /// <summary>
+    /// Представляет класс с информацией об ошибках при поиске компании.
+    /// </summary>
+    public class FindCompanyError : Company
+    {
+        /// <summary>
+        /// Текст ошибки.
+        /// </summary>
+        public string ErrorMessage { get; set; }
+
+        /// <summary>
+        /// Only the error text is set; the Company members keep their defaults.
+        /// </summary>
+        public FindCompanyError(string textError)
+        {
+            this.ErrorMessage = textError;
+        }
+    }
+}

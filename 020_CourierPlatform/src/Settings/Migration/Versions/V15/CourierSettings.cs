@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace CourierPlatform.Settings.Migration.Versions.V15
+{
+	/// <summary>
+	/// Root of a V15 file, with Accounts in the V15 shape.
+	/// </summary>
+	[Serializable]
+	[XmlRoot]
+	public class CourierSettings : IBaseCourierSettings
+	{
+		public List<Account> Accounts { get; set; }
+		public int ExchangePeriod { get; set; }
+		public string ApiUrl { get; set; }
+		public int SchemeVersion { get; set; }
+	}
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Xml.Serialization;
+using CourierPlatform.Settings.Migration.Versions.V11;
+using CourierPlatform.Settings.Migration.Versions.V15;
+
+namespace CourierPlatform.Settings.Migration.Versions.V16
+{
+	/// <summary>
+	/// Account in the V16 shape. Sign and Download use the V16 types, while Upload still uses the
+	/// V15 type.
+	/// </summary>
+	[Serializable]
+	public class Account
+	{
+		public string ApiKey { get; set; }
+		public string ConnectorLogin { get; set; }
+		public string Folder { get; set; }
+		public string IdEdo { get; set; }
+		public string Inn { get; set; }
+		public string Kpp { get; set; }
+		public string Login { get; set; }
+		public string Password { get; set; }
+		public CourierSign Sign { get; set; }
+		public DownloadSettings Download { get; set; }
+		public V15.CourierUpload Upload { get; set; }
+		public UsePathSetting Reject { get; set; }
+		public CourierFactoring Factoring { get; set; }
+	}
+}

@@ -1,0 +1,48 @@
+using System.Xml;
+
+namespace ExpressPlatform.Core
+{
+    /// <summary>
+    /// Document metadata read from one XML node of the exchange server's document list.
+    /// </summary>
+    public class DocumentInfo
+    {
+        public string DocumentControlNumber { get; set; }
+        public string DocumentDate { get; set; }
+        public string DocumentNumber { get; set; }
+        public string DocumentStandart { get; set; }
+        public string DocumentStatus { get; set; }
+        public string DocumentTest { get; set; }
+        public string DocumentType { get; set; }
+        public string DocumentVersion { get; set; }
+        public string PartnerIln { get; set; }
+        public string ReceiveData { get; set; }
+        public string TrackingID { get; set; }
+
+        /// <summary>
+        /// A missing child element leaves its property null rather than throwing; present values
+        /// are trimmed. ReceiveData comes from "receive-date".
+        /// </summary>
+        public DocumentInfo(XmlNode n)
+        {
+            PartnerIln = n.SelectSingleNode("partner-iln")?.InnerText.Trim();
+            TrackingID = n.SelectSingleNode("tracking-id")?.InnerText.Trim();
+            DocumentType = n.SelectSingleNode("document-type")?.InnerText.Trim();
+            DocumentVersion = n.SelectSingleNode("document-version")?.InnerText.Trim();
+            DocumentStandart = n.SelectSingleNode("document-standard")?.InnerText.Trim();
+            DocumentTest = n.SelectSingleNode("document-test")?.InnerText.Trim();
+            DocumentStatus = n.SelectSingleNode("document-status")?.InnerText.Trim();
+            DocumentNumber = n.SelectSingleNode("document-number")?.InnerText.Trim();
+            DocumentDate = n.SelectSingleNode("document-date")?.InnerText.Trim();
+            DocumentControlNumber = n.SelectSingleNode("document-control-number")?.InnerText.Trim();
+            ReceiveData = n.SelectSingleNode("receive-date")?.InnerText.Trim();
+        }
+
+        /// <summary>
+        /// Needed for object initializers and serializers that require a parameterless constructor.
+        /// </summary>
+        public DocumentInfo()
+        {
+        }
+    }
+}
