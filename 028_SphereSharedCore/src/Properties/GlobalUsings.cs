@@ -1,0 +1,2 @@
+// The ReSharper annotations are used without a using in several files.
+global using JetBrains.Annotations;
