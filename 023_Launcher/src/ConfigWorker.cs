@@ -15,6 +15,9 @@ namespace Launcher
     {
         readonly Configuration _config;
         readonly ConfigurationSection _assemblyBindingSection;
+        // Mono's System.Configuration neither reads nor saves the raw XML of the runtime section;
+        // there the config file itself is edited.
+        readonly XmlDocument _configFile;
 
         /// <summary>
         /// A null, empty or nonexistent path falls back to the running application's own
@@ -33,15 +36,24 @@ namespace Launcher
 
             // Null when the file has no runtime section, which makes the later calls throw.
             _assemblyBindingSection = _config.Sections["runtime"];
+            if (_assemblyBindingSection?.SectionInformation.GetRawXml() == null && File.Exists(_config.FilePath))
+            {
+                _configFile = new XmlDocument();
+                _configFile.Load(_config.FilePath);
+            }
         }
 
+        string RawRuntimeXml => _configFile != null
+            ? _configFile.SelectSingleNode("configuration/runtime")?.OuterXml
+            : _assemblyBindingSection.SectionInformation.GetRawXml();
+
         /// <summary>
-        /// Item1 is the library file name and Item2 the target version; all of the section's raw
-        /// XML is reloaded on each call.
+        /// Item1 is the library name (its file name without extension) and Item2 the target
+        /// version; all of the section's raw XML is reloaded on each call.
         /// </summary>
         public void ModifyRuntimeAppConfig(Tuple<string, string> dllInfo)
         {
-            string assemblyBindingContent = _assemblyBindingSection.SectionInformation.GetRawXml();
+            string assemblyBindingContent = RawRuntimeXml;
 
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(assemblyBindingContent);
@@ -68,6 +80,15 @@ namespace Launcher
         internal void SaveConfig(AssemblyBinding assemblyBinding)
         {
             string newContent = CreateNewRuntimeBody(assemblyBinding);
+            if (_configFile != null)
+            {
+                XmlDocumentFragment runtime = _configFile.CreateDocumentFragment();
+                runtime.InnerXml = newContent;
+                XmlNode oldRuntime = _configFile.SelectSingleNode("configuration/runtime");
+                oldRuntime.ParentNode.ReplaceChild(runtime, oldRuntime);
+                _configFile.Save(_config.FilePath);
+                return;
+            }
             _assemblyBindingSection.SectionInformation.SetRawXml(newContent);
 
             // Modified mode writes only changed sections; RefreshSection makes later reads in this
@@ -78,7 +99,7 @@ namespace Launcher
 
         internal string CreateNewRuntimeBody(AssemblyBinding assemblyBinding)
         {
-            string assemblyBindingContent = _assemblyBindingSection.SectionInformation.GetRawXml();
+            string assemblyBindingContent = RawRuntimeXml;
 
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(assemblyBindingContent);
@@ -92,7 +113,7 @@ namespace Launcher
         internal void ReplaceAssembly(List<DependentAssembly> dependentAssemblies, Tuple<string, string> dllInfo)
         {
             // Assumes every entry has an identity with a name; a missing one throws.
-            DependentAssembly dependentAssembly = dependentAssemblies.FirstOrDefault(x => x.AssemblyIdentity.Name.Equals(Path.GetFileNameWithoutExtension(dllInfo.Item1)));
+            DependentAssembly dependentAssembly = dependentAssemblies.FirstOrDefault(x => x.AssemblyIdentity.Name.Equals(dllInfo.Item1));
 
             if (dependentAssembly != null)
             {
@@ -106,7 +127,7 @@ namespace Launcher
             DependentAssembly assembly = new DependentAssembly();
             assembly.AssemblyIdentity = new AssemblyIdentity()
             {
-                Name = Path.GetFileNameWithoutExtension(dllInfo.Item1),
+                Name = dllInfo.Item1,
                 Culture = "neutral"
             };
             assembly.BindingRedirect = new BindingRedirect()

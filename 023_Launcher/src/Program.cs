@@ -9,7 +9,7 @@ using System.Threading;
 using Connector.UI.Service;
 using Launcher.Service;
 using NLog;
-using ConfigWorker = DalnerixLib.ConfigWorker;
+using ConfigWorker = Launcher.ConfigWorker;
 
 namespace Launcher
 {
