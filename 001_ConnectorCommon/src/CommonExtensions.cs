@@ -144,6 +144,21 @@ namespace Connector.Common
             return path;
         }
 
+        /// <summary>
+        /// Reads a sum written with a comma or a dot and with spaces ("1 234,50" gives 1234.50);
+        /// null, empty or unreadable text gives 0.
+        /// </summary>
+        public static decimal ToDecimalForce(this string value)
+        {
+            var text = new string((value ?? string.Empty).Where(x => !char.IsWhiteSpace(x)).ToArray()).Replace(',', '.');
+            return decimal.TryParse(text, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var result) ? result : 0m;
+        }
+
+        public static string ReplaceNullOrEmpty(this string value, string replacement)
+        {
+            return string.IsNullOrEmpty(value) ? replacement : value;
+        }
+
         public static string ToDetailedString(this Exception exception, bool newLinePrefix = false)
         {
             if (exception == null)

@@ -5,6 +5,8 @@ using Syletro.Eds.Api;
 using Syletro.Eds.Core;
 using Connector.Common.Core;
 using Connector.Common.Settings;
+using Document = Syletro.Eds.Api.Document;
+using Ticket = Syletro.Eds.Api.Ticket;
 
 namespace Connector.Common
 {
@@ -24,6 +26,18 @@ namespace Connector.Common
         Account AccountConfigurations { get; set; }
 
         ComClient ComClient { get; set; }
+
+        /// <summary>
+        /// The signing certificate of the account.
+        /// </summary>
+        ICertificateInfo CertificateInfo { get; }
+
+        /// <summary>
+        /// INN and KPP of the account's company.
+        /// </summary>
+        string Inn { get; }
+
+        string Kpp { get; }
 
         /// <summary>
         /// Marked obsolete; new code should avoid it.
@@ -71,9 +85,9 @@ namespace Connector.Common
         IDocinfo GetDocinfo(long documentId);
 
         /// <summary>
-        /// Needs an open IConnection so that downloaded files can be recorded.
+        /// Needs the local database so that downloaded files can be recorded.
         /// </summary>
-        bool DownloadFiles(Document document, List<DocumentEvent> documentEvents, DocumentForm form, IConnection dataBase, CancellationToken cancellationToken);
+        bool DownloadFiles(Document document, List<DocumentEvent> documentEvents, DocumentForm form, ISqliteDatabase dataBase, CancellationToken cancellationToken);
 
         FileContent GetDocumentContent(long documentId);
 
@@ -108,6 +122,16 @@ namespace Connector.Common
         SignatureWithTicket CreateSignature(byte[] content, long documentId);
 
         bool SignDocument(Document document);
+
+        /// <summary>
+        /// Signs the document; with parentFirst its attachments are signed before it.
+        /// </summary>
+        bool SignDocument(Document document, bool parentFirst);
+
+        /// <summary>
+        /// Creates, signs and sends the reply to a ticket.
+        /// </summary>
+        bool CreateSignedTicketReply(TicketDetails ticketDetails);
 
         bool AcceptDocumentWithTicket(FileContent ticketContent, long documentId);
 

@@ -26,7 +26,7 @@ namespace Connector.Common
         /// <summary>
         /// Returns a string result.
         /// </summary>
-        string BaseFinishUploadAndMoveFiles(IFactoringWrapper factoringWrapper);
+        string BaseFinishUploadAndMoveFiles(bool renameByFileNameInContent = false);
 
         Signature ReadSignature();
     }

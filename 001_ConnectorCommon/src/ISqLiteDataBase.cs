@@ -26,6 +26,14 @@ namespace Connector.Common
         LoadedDocuments,
         FactoringDocument,
         Events,
-        DownloadedFiles
+        DownloadedFiles,
+        Document = LoadedDocuments,
+        Factoring = FactoringDocument,
+        Event = Events,
+        DownloadedFile = DownloadedFiles,
+        /// <summary>
+        /// Factoring documents recorded on sending.
+        /// </summary>
+        sender = FactoringDocument
     }
 }

@@ -20,6 +20,6 @@ namespace Connector.Common
         /// Устанавливает событие как обработанное
         /// </summary>
         /// <param name="eventId">Id события</param>
-        void SetEventProcessed(long eventId, DocumentEventType eventType, Type moduleType, string connectorLogin);
+        void SetEventProcessed(long eventId, DocumentEventType eventType, Type moduleType, string connectorLogin, ISqliteDatabase database);
     }
 }

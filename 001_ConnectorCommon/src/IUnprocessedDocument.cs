@@ -1,5 +1,6 @@
 namespace Connector.Common
 {
+    using System;
     using System.Threading;
 
     using Syletro.Eds.Api;
@@ -9,7 +10,7 @@ namespace Connector.Common
     /// <summary>
     /// Интерфейс класса с неудачной обработкой <see cref="ISendDocument"/>
     /// </summary>
-    public interface IUnprocessedDocument
+    public interface IUnprocessedDocument : IDisposable
     {
         /// <summary>
         /// Получает организацию

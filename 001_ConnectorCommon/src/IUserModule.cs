@@ -1,5 +1,6 @@
 namespace Connector.Common
 {
+    using System;
     using System.Collections.Generic;
     using System.Threading;
     using System.Windows.Forms;
@@ -9,7 +10,7 @@ namespace Connector.Common
     /// <summary>
     /// Интерфейс пользовательского модуля
     /// </summary>
-    public interface IUserModule
+    public interface IUserModule : IDisposable
     {
         /// <summary>
         /// Имя модуля
@@ -26,11 +27,6 @@ namespace Connector.Common
         /// то вызывается метод InitSettings декоратора настроек
         /// </summary>
         bool HasOwnSettings { get; }
-
-        /// <summary>
-        /// Подключение для работы с sqlite
-        /// </summary>
-        ISqLiteDataBase Connection { get; set; }
 
         /// <summary>
         /// Использует ли модуль подписку на события документа

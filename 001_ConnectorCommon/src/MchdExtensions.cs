@@ -5,6 +5,7 @@ using Connector.Common.Core;
 using Connector.Common.Settings;
 using Syletro.Eds.Api;
 using Syletro.Eds.Core;
+using Document = Syletro.Eds.Api.Document;
 
 namespace Connector.Common
 {

@@ -39,6 +39,19 @@ namespace Connector.Common
 
             return new T();
         }
+
+        /// <summary>
+        /// The same as Deselialize (the name callers use).
+        /// </summary>
+        public static T Deserialize<T>(XmlDocument doc) where T : new() => Deselialize<T>(doc);
+
+        /// <summary>
+        /// Moves a file; the target folder is created, and a name already taken gets a number.
+        /// </summary>
+        public static void ExternMove(string source, string target)
+        {
+            File.Move(source, CommonHelper.GetFreeFileName(target));
+        }
         #endregion
     }
 }

@@ -6,7 +6,7 @@ namespace Connector.Common.Core
     /// <summary>
     /// Every member carries a Description attribute with the Russian title shown to users, and all
     /// but All carry an EnumMember value that DataContract serialization writes instead of the
-    /// member name. The numeric values run from 0 to 182 without gaps, in the order they are
+    /// member name. The numeric values run from 0 to 189 without gaps, in the order they are
     /// declared here. A persisted or exchanged number and a serialized code must both keep meaning
     /// the same kind, so an existing member should not be renumbered, reordered into new values or
     /// given a different EnumMember code. New kinds go at the end with the next free number.
@@ -446,11 +446,31 @@ namespace Connector.Common.Core
         [Description("Заявление о зачете"), EnumMember(Value = "ZAYAVLENIE_O_ZACHETE")]
         StatementStandings = 181,
         /// <summary>
-        /// This is the highest value, 182. A new kind would take 183 and needs its own unique
+        /// A new kind takes the next free number and needs its own unique
         /// EnumMember code, because two members with the same code could not be told apart when a
         /// value is read back.
         /// </summary>
         [Description("Доверенность (структурированный)"), EnumMember(Value = "ON_DOVEKSP")]
-        OnDoveksp = 182
+        OnDoveksp = 182,
+        /// <summary>
+        /// Corrected types of the older correction filter (settings migration, version 14).
+        /// </summary>
+        [Description("Извещение о получении"), EnumMember(Value = "IZVPOL")]
+        IzvPol = 183,
+        [Description("Извещение о получении (520)"), EnumMember(Value = "IZVPOL_520")]
+        IzvPol520Diadoc = 184,
+        [Description("Извещение о получении (530)"), EnumMember(Value = "IZVPOL_530")]
+        IzvPol530Diadoc = 185,
+        [Description("Уведомление об уточнении"), EnumMember(Value = "UKDOPPER")]
+        UKDopPer = 186,
+        [Description("Уведомление об уточнении (520)"), EnumMember(Value = "UKDOPPER_520")]
+        UKDopPer520Diadoc = 187,
+        [Description("Уведомление об уточнении (530)"), EnumMember(Value = "UKDOPPER_530")]
+        UKDopPer530Diadoc = 188,
+        /// <summary>
+        /// Its description is the placeholder for codes without one (the document types list).
+        /// </summary>
+        [Description("Нет описания"), EnumMember(Value = "NOT_CHECK_TO_CUSTOMS")]
+        NOT_CHECK_TO_CUSTOMS = 189
     }
 }

@@ -1,3 +1,5 @@
+using System.Xml.Serialization;
+
 namespace Connector.Common.Core
 {
 	/// <summary>
@@ -19,5 +21,25 @@ namespace Connector.Common.Core
 		/// Двухэтапный
 		/// </summary>
 		TwoStage,
+
+		/// <summary>
+		/// XML (извещения)
+		/// </summary>
+		Xml,
+
+		/// <summary>
+		/// Электронный документ (факторинг)
+		/// </summary>
+		electronic,
+
+		// Other names of the forms above; settings files keep the first names.
+		[XmlIgnore] ArchiveFile = Archive,
+		[XmlIgnore] ArchiveMode = Archive,
+		[XmlIgnore] Container = Archive,
+		[XmlIgnore] SingleFile = Single,
+		[XmlIgnore] SingleMode = Single,
+		[XmlIgnore] Content = Single,
+		[XmlIgnore] Both = TwoStage,
+		[XmlIgnore] TwoStageMode = TwoStage,
 	}
 }

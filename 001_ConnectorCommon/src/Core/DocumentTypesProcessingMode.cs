@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Xml.Serialization;
 
 namespace Connector.Common.Core
 {
@@ -17,6 +18,12 @@ namespace Connector.Common.Core
 		/// Запрещена обработка
 		/// </summary>
 		[Description("Запрещена обработка")]
-		NotAllowed
+		NotAllowed,
+
+		[Description("Разрешена обработка"), XmlIgnore]
+		Default = Allowed,
+
+		[Description("Запрещена обработка"), XmlIgnore]
+		Exclude = NotAllowed
 	}
 }

@@ -38,6 +38,18 @@ namespace Connector.Common.Core
 		/// <summary>
 		/// Доверенность
 		/// </summary>
-		Mchd
+		Mchd,
+
+		/// <summary>
+		/// Метаданные
+		/// </summary>
+		Metadata,
+
+		Zip = Archive,
+		RelatedFile = Archive,
+		Document = Content,
+		XmlContainer = Content,
+		PrintedForm = Pdf,
+		DocumentSignature = Sign
 	}
 }

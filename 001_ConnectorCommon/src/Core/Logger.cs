@@ -11,6 +11,36 @@ namespace Connector.Common.Core
         public static string ClientName { get; set; }
         public static string LoginName { get; set; }
 
+        public static void Write(string message)
+        {
+            SetContext();
+            NLogger.Info(message);
+        }
+
+        /// <summary>
+        /// Writes the message with the exception text; the full exception goes to Trace.
+        /// </summary>
+        public static void Write(string message, Exception exception)
+        {
+            SetContext();
+            NLogger.Info(exception == null ? message : $"{message} {exception.Message}");
+            if (exception != null)
+            {
+                NLogger.Trace(exception);
+            }
+        }
+
+        public static void Error(string message, Exception exception = null, bool needLogTrace = true)
+        {
+            CourierError(message, exception, needLogTrace);
+        }
+
+        private static void SetContext()
+        {
+            NLog.MappedDiagnosticsContext.Set("loginName", LoginName ?? string.Empty);
+            NLog.MappedDiagnosticsContext.Set("clientName", ClientName ?? string.Empty);
+        }
+
         /// <summary>
         /// Writes to both the error logger and the general logger. When message and exception are
         /// both empty it returns at once and logs nothing.

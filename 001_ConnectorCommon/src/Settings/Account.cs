@@ -20,7 +20,7 @@ namespace Connector.Common.Settings
         public string Password { get; set; }
         public CourierSign Sign { get; set; }
         public DownloadSettings Download { get; set; }
-        public CourierUpload Upload { get; set; }
+        public UploadSettings.CourierUpload Upload { get; set; }
         public UsePathSetting Reject { get; set; }
         public CourierFactoring Factoring { get; set; }
         /// <summary>
@@ -58,7 +58,7 @@ namespace Connector.Common.Settings
                 Ticket = new TicketDownloadSettings { Path = Path.Combine(folderIn, "Tickets") }
             };
             Sign = new CourierSign(Folder);
-            Upload = new CourierUpload(Folder);
+            Upload = new UploadSettings.CourierUpload(Folder);
             Reject = new UsePathSetting { Path = Path.Combine(Folder, "Reject") };
 
             // Only one credential is stored: an API key, when given, replaces setting the
@@ -78,6 +78,14 @@ namespace Connector.Common.Settings
         public static string GetAccountFolder(IStaticSettings staticSettings, string connectorLogin)
         {
             return Path.Combine(staticSettings.GetPathCourier(), connectorLogin);
+        }
+
+        /// <summary>
+        /// The account folder.
+        /// </summary>
+        public string GetPath()
+        {
+            return Folder;
         }
 
         public void CreateDirectories()

@@ -16,7 +16,7 @@ namespace Connector.Common.Settings
                 return this[key];
             }
 
-            var abonent = clientWrapper.GetCompany(inn, null, kpp);
+            var abonent = clientWrapper.GetCompany(inn, null, kpp).Value;
             // Lookups that find no company are not cached, so they are retried on every call.
             if (abonent == null) return null;
             var iuedo = abonent.Code;
@@ -30,7 +30,7 @@ namespace Connector.Common.Settings
         public string GetSenderIuedo(IClientWrapper clientWrapper)
         {
             // The sender's own code is looked up on every call and is not cached.
-            var abonent = clientWrapper.GetCompany(clientWrapper.Inn, null, clientWrapper.Kpp);
+            var abonent = clientWrapper.GetCompany(clientWrapper.Inn, null, clientWrapper.Kpp).Value;
             return abonent?.Code;
         }
     }

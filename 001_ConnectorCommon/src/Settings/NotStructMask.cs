@@ -24,5 +24,7 @@ namespace Connector.Common.Settings
         ContentMimeType,
         AttributeKey,
         Trash,
+        Inn = InnKpp,
+        Attribute = AttributeKey,
     }
 }

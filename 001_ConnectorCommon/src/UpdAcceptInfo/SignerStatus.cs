@@ -31,5 +31,17 @@ namespace Connector.Common.UpdAcceptInfo
 
 		[XmlEnum("6"), Description("Работник организации – составителя файла обмена информации покупателя, если составитель файла обмена информации покупателя не является покупателем")]
 		BuyerInformationFile = 6,
+
+		// Names used by the modules for the codes above; XML keeps the codes of the first names.
+		[XmlIgnore, Description("Работник организации покупателя")]
+		MemberOrgBuyer = GoodsDealer,
+		[XmlIgnore, Description("Работник организации – составителя информации покупателя")]
+		MemberOrgInvoicer = SellerInformation,
+		[XmlIgnore, Description("Работник иной уполномоченной организации")]
+		AuthorizedOfAnotherOrganization = AuthorizedEntity,
+		[XmlIgnore, Description("Работник иной уполномоченной организации")]
+		Authorized = AuthorizedEntity,
+		[XmlIgnore, Description("Работник организации – составителя файла обмена информации покупателя, если составитель файла обмена информации покупателя не является покупателем")]
+		InformationContent = BuyerInformationFile,
 	}
 }

@@ -14,6 +14,11 @@ namespace Connector.Common.Settings.FilterSettings
         public bool Enabled { get; set; }
 
         /// <summary>
+        /// Исключать контрагентов, для которых нет правила
+        /// </summary>
+        public bool ExcludeOther { get; set; } = true;
+
+        /// <summary>
         /// Коллекция фильтров, в которую может входить ИНН, КПП, Наименование контрагента
         /// </summary>
         public List<ContragentRule> ContragentRules { get; set; } = new List<ContragentRule>();

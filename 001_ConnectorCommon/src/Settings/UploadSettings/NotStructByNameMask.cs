@@ -12,6 +12,16 @@ namespace Connector.Common.Settings.UploadSettings
 		ParentDocumentId, BarcodeType, BarcodeValue,
 		ContractNumber, ContractDate,
 		ContentMimeType, AttributeKey,
-		Trash
+		Trash,
+		// Fields of the mask check that the upload does not read.
+		Receiver, CopyNumber, TemplateId, WorkCode, CurrentDate, HandlingKind,
+		SenderDepartment, RecipientDepartment, Extension, SingleFilePath, Service,
+		// Other names of the fields above.
+		EdoId = ReceiverId, Inn = InnKpp, Sender = InnKpp,
+		DocNumber = Number, DocDate = Date, DocType = TypeCode,
+		NeedSignRec = RequestSign, Sum = TotalSum,
+		BarType = BarcodeType, BarValue = BarcodeValue, ContractNum = ContractNumber,
+		MimeType = ContentMimeType, Attribute = AttributeKey, Attributes = AttributeKey,
+		Ignore = Trash, Custom = Trash
 	}
 }
