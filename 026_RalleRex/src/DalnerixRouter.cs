@@ -14,6 +14,7 @@ using RalleRex.Settings;
 using Connector.Common;
 using Connector.Common.Core;
 using Connector.Common.Settings;
+using Logger = RalleRex.Core.Logger;
 
 namespace RalleRex
 {
@@ -60,7 +61,7 @@ namespace RalleRex
         public void Exchange(CancellationToken cancellationToken)
         {
             var modeVersion = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
-            var entryVersion = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location);
+            var entryVersion = FileVersionInfo.GetVersionInfo((Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).Location);
             // LoginName is static, so it tags every log line until Dispose clears it.
             Logger.LoginName = _licenseAccount.Login;
             Logger.Write("Начало итерации модуля Dalnerix версии " + modeVersion.FileVersion +
@@ -221,7 +222,7 @@ namespace RalleRex
 
                                         if (file != null)
                                         {
-                                            _ = _ecodDatabase.AddNewSendedFile(node, file, relation,
+                                            _ecodDatabase.AddNewSendedFile(node, file, relation,
                                                 ExchangePlatform.EDI_DALNERIX);
                                         }
                                         else
@@ -294,10 +295,9 @@ namespace RalleRex
                         if (countFiles == 0 || listMb.FirstOrDefault(f => !_ecodDatabase.DocumentExist(f.TrackingID)) == null)
                             break;
 
-                        int fileId = 0;
-
                         foreach (var documentInfo in listMb)
                         {
+                            int fileId = 0;
                             try
                             {
                                 if (!_ecodDatabase.DocumentExist(documentInfo.TrackingID))

@@ -119,8 +119,8 @@ namespace RalleRex
 
                 var schedulerFactory = new StdSchedulerFactory(properties);
 
-                _scheduler = schedulerFactory.GetScheduler();
-                _scheduler.Start();
+                _scheduler = schedulerFactory.GetScheduler().GetAwaiter().GetResult();
+                _scheduler.Start().GetAwaiter().GetResult();
 
                 var jobDetail = JobBuilder
                     .Create<EdiDalnerixJob>()
@@ -140,7 +140,7 @@ namespace RalleRex
                     })
                     .Build();
 
-                _scheduler.ScheduleJob(jobDetail, trigger);
+                _scheduler.ScheduleJob(jobDetail, trigger).GetAwaiter().GetResult();
             }
             catch (SchedulerException ex)
             {
@@ -152,12 +152,12 @@ namespace RalleRex
         {
             // Pausing stops the triggers but does not interrupt a job that is already running.
             // Shutdown(true) below waits for that job to finish.
-            _scheduler?.PauseAll();
+            _scheduler?.PauseAll().GetAwaiter().GetResult();
         }
 
         public void WaitForLoopsToComplete()
         {
-            _scheduler?.Shutdown(true);
+            _scheduler?.Shutdown(true).GetAwaiter().GetResult();
         }
     }
 }

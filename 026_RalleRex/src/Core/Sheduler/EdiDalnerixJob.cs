@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Ninject;
 using Ninject.Parameters;
 using Quartz;
@@ -15,7 +16,7 @@ namespace RalleRex.Core.Sheduler
     [PersistJobDataAfterExecution]
     public class EdiDalnerixJob : IJob
     {
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             // Declared outside the try so the catch and finally blocks can log the iteration
             // number.
@@ -51,7 +52,7 @@ namespace RalleRex.Core.Sheduler
                     if (!licenses_check1.Any())
                     {
                         Logger.Write("Отсутствуют лицензии. Работа по расписанию модуля DALNERIX EDI будет завершена.");
-                        context.Scheduler.PauseAll();
+                        await context.Scheduler.PauseAll();
                     }
 
                     var routerFactory = RalleRex.Kernel.Get<Connector.Common.IRouterFactory>();
