@@ -138,8 +138,8 @@ namespace ExpressPlatform
                                                  };
 
                 ISchedulerFactory schedulerFactory = new StdSchedulerFactory(properties);
-                _scheduler = schedulerFactory.GetScheduler();
-                _scheduler.Start();
+                _scheduler = schedulerFactory.GetScheduler().GetAwaiter().GetResult();
+                _scheduler.Start().GetAwaiter().GetResult();
 
                 IJobDetail job = JobBuilder.Create<EdiExpressJob>()
                     .WithIdentity(ModuleName, ModuleName)
@@ -160,7 +160,7 @@ namespace ExpressPlatform
                    })
                    .Build();
 
-                _scheduler.ScheduleJob(job, trigger);
+                _scheduler.ScheduleJob(job, trigger).GetAwaiter().GetResult();
             }
             catch (SchedulerException ex)
             {
@@ -177,7 +177,7 @@ namespace ExpressPlatform
             {
                 // This only pauses the triggers. The scheduler stays alive, so a running job may
                 // still finish.
-                _scheduler.PauseAll();
+                _scheduler.PauseAll().GetAwaiter().GetResult();
             }
         }
 
@@ -189,7 +189,7 @@ namespace ExpressPlatform
             if (_scheduler != null)
             {
                 // The argument true blocks until jobs already executing have completed.
-                _scheduler.Shutdown(true);
+                _scheduler.Shutdown(true).GetAwaiter().GetResult();
             }
         }
 

@@ -798,7 +798,7 @@ namespace ExpressPlatform.Core
 					_connection.Open();
 					using (var command = new SQLiteCommand(_connection))
 					{
-						command.CommandText = ExpressPlatform.Properties.Resources.MigrationToUserVersion1;
+						command.CommandText = global::ExpressPlatform.Properties.Resources.MigrationToUserVersion1;
 						command.ExecuteNonQuery();
 					}
 
@@ -810,7 +810,7 @@ namespace ExpressPlatform.Core
 					_connection.Open();
 					using (var command = new SQLiteCommand(_connection))
 					{
-						command.CommandText = ExpressPlatform.Properties.Resources.MigrationToUserVersion3;
+						command.CommandText = global::ExpressPlatform.Properties.Resources.MigrationToUserVersion3;
 						command.ExecuteNonQuery();
 					}
 					CloseConnection();
@@ -898,7 +898,7 @@ namespace ExpressPlatform.Core
 
 				using (var command = new SQLiteCommand(_connection))
 				{
-					command.CommandText = ExpressPlatform.Properties.Resources.EcodSchema;
+					command.CommandText = global::ExpressPlatform.Properties.Resources.EcodSchema;
 					command.ExecuteNonQuery();
 				}
 			}

@@ -18,6 +18,7 @@ namespace ExpressPlatform.Settings
         /// Per document type file name masks used in place of the single NameReceivedFileMask.
         /// </summary>
         public List<DocumentTypeMaskFileName> NameReceivedFileMasksByDocumentType { get; set; }
+        public int ServerTimeout { get; set; }
         public bool ByTypeCodesPriority { get; set; }
         public List<string> TypeCodesPriority { get; set; }
         public PrizmaSettings PrizmaSettings { get; set; }

@@ -424,7 +424,9 @@ namespace ExpressPlatform.UI
 			// Row values are positional and follow the designer's column order: Id, sender, type,
 			// test flag, receiver, encoding, path, the button, activity, declaration. Description
 			// lands in the Relationship column that the activity log reads. Reordering columns
-			// requires reordering these values.
+			// requires reordering these values. Mono raises CellValueChanged while Rows.Add fills a row,
+			// so the handler is detached: the fill is no user edit.
+			relationships_DataGridView.CellValueChanged -= Relationships_DataGridView_CellValueChanged;
 			_dataSource.SelectedItems.ForEach(s =>
 				relationships_DataGridView.Rows.Add(
 					s.Id,
@@ -437,8 +439,8 @@ namespace ExpressPlatform.UI
 					new Button(),
 					s.Activity,
 					s.WithDeclaration,
-					s.Description,
-					s.PartnerIln));
+					s.Description));
+			relationships_DataGridView.CellValueChanged += Relationships_DataGridView_CellValueChanged;
 		}
 
 		private void TypeFilterSelectionChangeCommitted(object sender, EventArgs e)

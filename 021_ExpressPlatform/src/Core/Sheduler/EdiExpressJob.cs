@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Connector.Common;
 using Ninject;
 using Quartz;
@@ -25,7 +26,7 @@ namespace ExpressPlatform.Core.Sheduler
         {
         }
 
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             // Значение счетчика итераций.
             var counter = 0L;
@@ -60,7 +61,7 @@ namespace ExpressPlatform.Core.Sheduler
                 if (!licenseEdiAccounts.Any(x => x.ExchangePlatform == Connector.Common.ExchangePlatform.ExpressEDI))
                 {
                     Logger.Write("Отсутствуют лицензии. Работа по расписанию модуля СФЕРА EDI будет завершена.");
-                    context.Scheduler.PauseAll();
+                    await context.Scheduler.PauseAll();
                 }
                 
                 foreach (var router in ExpressPlatform.Kernel.Get<IRouterFactory>()
