@@ -133,6 +133,8 @@ namespace Connector.Common
         /// </summary>
         bool CreateSignedTicketReply(TicketDetails ticketDetails);
 
+        bool CreateSignedTicketReply(Ticket ticket);
+
         bool AcceptDocumentWithTicket(FileContent ticketContent, long documentId);
 
         bool AcceptDocumentWithTicket(SignedContent signedContent, long documentId);

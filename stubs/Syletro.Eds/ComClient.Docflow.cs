@@ -237,6 +237,8 @@ namespace Syletro.Eds.Api
                 stage.ProcessedByLogin = login;
             }
             EmitBoth(st, r, null, types.Concat(new[] { DocumentEventType.DocumentStateChanged, DocumentEventType.DocumentFlowCompleted }).ToArray());
+            // The sender's status tracking learns of the answer.
+            Emit(st, r.Doc.SenderId, r.Doc.Id, null, DocumentEventType.DOCUMENT_DELIVERED_TO_SENDER);
         }
 
         private static bool IsFormal(string typeCode) =>
@@ -352,7 +354,7 @@ namespace Syletro.Eds.Api
                 r.Attachments.AddRange(card.Attachments);
             st.Docs.Add(r);
 
-            Emit(st, sender.Id, d.Id, null, DocumentEventType.Created, DocumentEventType.Sended);
+            Emit(st, sender.Id, d.Id, null, DocumentEventType.Created, DocumentEventType.Sended, DocumentEventType.DOCUMENT_SENT, DocumentEventType.DOCUMENT_RECEIVED_BY_RECEIVER);
             var events = new List<DocumentEventType>
             {
                 DocumentEventType.Received, DocumentEventType.Send, DocumentEventType.NewEdmDocument,

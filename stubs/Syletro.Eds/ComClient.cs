@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Xml.Linq;
 using Syletro.Eds.Core;
 
 namespace Syletro.Eds.Api
@@ -101,6 +103,9 @@ namespace Syletro.Eds.Api
             return Dir.ById(companyId)?.Copy() ?? throw new ClientException("ER-15001", 404, $"Компания {companyId} не найдена.");
         }
 
+        /// <summary>The company (box) of the logged-in user.</summary>
+        public Company GetMyCompany() => MyCompany.Copy();
+
         /// <summary>Null when no company has this INN (and KPP/OGRN, when given).</summary>
         public Company FindCompany(string inn, string ogrn, string kpp)
         {
@@ -159,6 +164,27 @@ namespace Syletro.Eds.Api
         });
 
         public DocumentHistory[] DocumentHistory(long documentId) => Read(st => Find(st, documentId).History.ToArray());
+
+        /// <summary>Transfer protocol of the document (statuses and signatures), as XML.</summary>
+        public FileContent GetProtocol(long documentId) => Read(st =>
+        {
+            var r = Find(st, documentId);
+            var x = new XElement("Протокол", new XAttribute("ИдДок", r.Doc.Id), new XAttribute("ИмяФайла", r.Doc.Filename ?? string.Empty),
+                new XAttribute("Отправитель", r.Doc.SenderName ?? string.Empty), new XAttribute("Получатель", r.Doc.ReceiverName ?? string.Empty),
+                r.History.Select(h => new XElement("Статус", new XAttribute("Дата", h.Date.ToString("s")), h.StatusName)),
+                r.Signs.Select(x2 => new XElement("Подпись", new XAttribute("Компания", Dir.ById(x2.CompanyId)?.Name ?? string.Empty), new XAttribute("Логин", x2.Login ?? string.Empty))));
+            return new FileContent { Filename = Path.GetFileNameWithoutExtension(r.Doc.Filename) + "_protocol.xml", MimeType = "text/xml", Content = Encoding.UTF8.GetBytes(x.ToString()) };
+        });
+
+        /// <summary>Printable form of the document: its card as an HTML page.</summary>
+        public FileContent GetPrintForm(long documentId) => Read(st =>
+        {
+            var d = Find(st, documentId).Doc;
+            var rows = new[] { ("Документ", d.TypeName), ("Номер", d.Number), ("Дата", d.Date.ToString("dd.MM.yyyy")), ("Отправитель", d.SenderName),
+                ("Получатель", d.ReceiverName), ("Сумма", d.TotalSum?.ToString()), ("Статус", d.StatusName), ("Файл", d.Filename) };
+            var html = new XElement("html", new XElement("body", new XElement("table", rows.Select(x => new XElement("tr", new XElement("td", x.Item1), new XElement("td", x.Item2 ?? string.Empty))))));
+            return new FileContent { Filename = Path.GetFileNameWithoutExtension(d.Filename) + ".html", MimeType = "text/html", Content = Encoding.UTF8.GetBytes(html.ToString()) };
+        });
 
         public DocumentRouteStage[] DocumentRoute(long documentId) => Read(st => Route(Find(st, documentId)).ToArray());
 

@@ -101,9 +101,10 @@ namespace Syletro.Eds.Core
         NO_REQUIRED_RESPONSE_OR_RECEIPT, REQUIRED_RESPONSE, REQUIRED_RECEIPT
     }
 
+    // Values are the signer status codes of the buyer title (SignerAuthority.Condition): 1 is an employee of the buyer.
     public enum SignerStatus
     {
-        Организация__грузоотправитель, Организация__получатель, SdelkaDover, SdelkaDirector, SfInvoice
+        Организация__грузоотправитель = 1, Организация__получатель = 1, SdelkaDover = 2, SdelkaDirector, SfInvoice
     }
 
     public enum SignerType

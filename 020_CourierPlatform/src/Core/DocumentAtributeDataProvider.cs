@@ -26,7 +26,7 @@ namespace CourierPlatform.Core
             {
                 try
                 {
-                    var attributes = Utils.DeserializeFromFile<Attributes>(attributePath);
+                    var attributes = Connector.Common.Utils.DeserializeFromFile<Attributes>(attributePath);
                     if(attributes != null)
                     {
                         // Entries with an empty key are dropped; a key that is not numeric throws,
@@ -42,9 +42,8 @@ namespace CourierPlatform.Core
                 }
                 catch (Exception e)
                 {
-                    // Only the message text is logged; the exception handed to the logger is a
-                    // new, empty one.
-                    Logger.Write($"Ошибка десериализации файла атрибутов {attributePath} message:" + e.Message + " ", new Exception());
+                    // Only the message text is logged.
+                    Logger.Write($"Ошибка десериализации файла атрибутов {attributePath} message:" + e.Message + " ");
                 }
             }
                     
@@ -100,7 +99,7 @@ namespace CourierPlatform.Core
                 // folder name.
                 string error = Path.Combine(folder, "ErrorSent", fileName);
 
-                Utils.ExternMove(fullFileName, error);
+                Connector.Common.Utils.ExternMove(fullFileName, error);
             }
         }
 
@@ -113,7 +112,7 @@ namespace CourierPlatform.Core
                 // Moves to the Sent subfolder beside the file.
                 string to = Path.Combine(folder, "Sent", fileName);
 
-                Utils.ExternMove(fullFileName, to);
+                Connector.Common.Utils.ExternMove(fullFileName, to);
             }
         }
     }

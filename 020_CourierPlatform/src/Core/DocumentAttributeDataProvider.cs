@@ -25,7 +25,7 @@ namespace CourierPlatform.Core
                 {
                     // Any failure here, including a key that is not a number in Convert.ToInt64,
                     // is logged and ends with whatever was added so far, usually an empty list.
-                    var attributes = Utils.DeserializeFromFile<Attributes>(attributeFileName);
+                    var attributes = Connector.Common.Utils.DeserializeFromFile<Attributes>(attributeFileName);
                     if (attributes != null)
                     {
                         // Items with an empty key are skipped rather than failing the conversion.

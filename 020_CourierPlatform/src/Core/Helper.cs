@@ -16,6 +16,7 @@ namespace CourierPlatform.Core
     using System.Windows.Forms;
     using System.Xml.Serialization;
     using static Sphere.Shared.Core.Extentions.InternalExtensions;
+    using UploadSettings = Connector.Common.Settings.UploadSettings;
 
     /// <summary>
     /// Shared file, mask and UI helpers for the courier module.

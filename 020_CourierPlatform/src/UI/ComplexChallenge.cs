@@ -71,7 +71,7 @@ namespace CourierPlatform.UI
                         Path.GetFileNameWithoutExtension(fileName) + "_ErrorData.zip";
                     string zipPath = Path.Combine(Path.GetDirectoryName(fileName),
                         archivePath);
-                    global::CourierPlatform.Core.Helper.PackagingErrorToZipArchive(zipPath, ex, File.ReadAllBytes(fileName));
+                    global::CourierPlatform.Core.Helper.PackagingErrorToZipArchive(zipPath, ex, new[] { File.ReadAllBytes(fileName) });
                     MessageBox.Show(@"Файл " + fileName +
                         @" не является лицензией. Файл и описание ошибки помещены в архив " +
                         zipPath + @".");

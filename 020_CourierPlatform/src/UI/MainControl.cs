@@ -100,7 +100,7 @@ namespace CourierPlatform.UI {
 
         private void AddNewLicenseFileButtonClick(object sender, EventArgs e)
 		{
-			foreach (var info in ComplexChallenge.AddLicenses())
+			foreach (var info in ComplexChallenge.AddLicenses(ExchangePlatform.Courier))
 			{
 				var message = "Добавлена лицензия на учётную запись: ";
 				// A message is shown only when Item2 is true. Nothing is reported for other

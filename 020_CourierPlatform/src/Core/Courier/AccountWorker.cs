@@ -4,6 +4,7 @@ using System.Threading;
 using Connector.Common;
 using Connector.Common.Core;
 using Connector.Common.Settings;
+using Connector.Common.Settings.FilterSettings;
 using Syletro.Eds.Api;
 using CourierPlatform.Core.Interfaces;
 using CourierPlatform.Settings;

@@ -7,6 +7,7 @@ using Connector.Common.Settings;
 using CourierPlatform.Core.Interfaces;
 using Syletro.Eds.Api;
 using Syletro.Eds.Core;
+using Ticket = Syletro.Eds.Api.Ticket;
 
 namespace CourierPlatform.Core.Courier
 {

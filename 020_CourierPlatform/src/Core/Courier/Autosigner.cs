@@ -8,6 +8,7 @@ using Connector.Common.Settings;
 using Syletro.Eds.Api;
 using Syletro.Eds.Core;
 using CourierPlatform.Core.Interfaces;
+using Document = Syletro.Eds.Api.Document;
 
 namespace CourierPlatform.Core.Courier
 {

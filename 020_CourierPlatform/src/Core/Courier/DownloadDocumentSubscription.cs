@@ -36,10 +36,12 @@ namespace CourierPlatform.Core.Courier
         private readonly ISubscriptionEventManager _subscriptionEventManager;
         /// <summary>
         /// Event types that can trigger a single-file download; unlike the archive set, it includes
-        /// ArchiveRegistering and leaves out Declined, Routing and DocflowStep.
+        /// ArchiveRegistering and leaves out Declined, Routing and DocflowStep. A new incoming
+        /// document (NewEdmDocument) triggers both forms.
         /// </summary>
         private static readonly HashSet<DocumentEventType> SingleEventTypes = new HashSet<DocumentEventType>
         {
+            DocumentEventType.NewEdmDocument,
             DocumentEventType.ArchiveRegistering,
             DocumentEventType.SignRequest,
             DocumentEventType.ReceiverCommunication,
@@ -55,6 +57,7 @@ namespace CourierPlatform.Core.Courier
         /// </summary>
         private static readonly HashSet<DocumentEventType> ArchiveEventTypes = new HashSet<DocumentEventType>
         {
+            DocumentEventType.NewEdmDocument,
             DocumentEventType.SignRequest,
             DocumentEventType.ReceiverCommunication,
             DocumentEventType.MarkRequest,

@@ -1,6 +1,6 @@
 namespace CourierPlatform.Core.Courier
 {
-    using CourierPlatform.Core.Interfaces;
+    using global::CourierPlatform.Core.Interfaces;
     using Connector.Common;
     using Connector.Common.Settings;
     using Syletro.Eds.Api;
@@ -10,6 +10,7 @@ namespace CourierPlatform.Core.Courier
     using System.Linq;
     using System.Threading;
     using System.Windows.Forms;
+    using Document = Syletro.Eds.Api.Document;
 
     /// <summary>
     /// Document module for subscription processing and for manual download by creation date. Init

@@ -1,6 +1,6 @@
 namespace CourierPlatform.Core.Courier
 {
-    using CourierPlatform.Core.Interfaces;
+    using global::CourierPlatform.Core.Interfaces;
     using Connector.Common;
     using Connector.Common.Core;
     using Connector.Common.Settings;

@@ -6,6 +6,7 @@ using Connector.Common;
 using Connector.Common.Settings;
 using Syletro.Eds.Api;
 using Syletro.Eds.Core;
+using Document = Syletro.Eds.Api.Document;
 
 namespace CourierPlatform.Core.Courier
 {

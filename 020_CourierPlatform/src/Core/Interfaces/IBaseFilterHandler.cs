@@ -20,7 +20,7 @@ namespace CourierPlatform.Core.Interfaces
         /// <param name="document">Проверяемый документ</param>
         /// <param name="clientWrapper">Обертка подключения клиента</param>
         /// <returns>True - документ подходит обработки, false - нет</returns>
-        (bool isMatch, bool needJournalizeInLocalDb) CheckDocument(BaseFilters filters, int? daysBefore, Document document, IClientWrapper clientWrapper, CancellationToken cancellationToken);
+        (bool check, bool skipCheck) CheckDocument(BaseFilters filters, int? daysBefore, Document document, IClientWrapper clientWrapper, CancellationToken cancellationToken);
 
         /// <summary>
         /// Проверка квитанции по установленным фильтрам
@@ -31,8 +31,8 @@ namespace CourierPlatform.Core.Interfaces
         /// <param name="ticketId">Проверяемая квитанция</param>
         /// <param name="clientWrapper">Обертка подключения клиента</param>
         /// <returns>True - квитанция подходит обработки, false - нет</returns>
-        (bool isMatch, bool needJournalizeInLocalDb) CheckTicket(BaseFilters filters, int? daysBefore, Document document, long ticketId, IClientWrapper clientWrapper, CancellationToken cancellationToken);
+        (bool check, bool skipCheck) CheckTicket(BaseFilters filters, int? daysBefore, Document document, long ticketId, IClientWrapper clientWrapper, CancellationToken cancellationToken);
 
-        (bool isMatch, bool needJournalizeInLocalDb) CheckTicket(BaseFilters filters, int? daysBefore, long documentId, long ticketId, IClientWrapper clientWrapper, CancellationToken cancellationToken);
+        (bool check, bool skipCheck) CheckTicket(BaseFilters filters, int? daysBefore, long documentId, long ticketId, IClientWrapper clientWrapper, CancellationToken cancellationToken);
     }
 }

@@ -19,7 +19,7 @@ namespace CourierPlatform.Core.Interfaces
         /// <param name="documentTypeCode">Код типа документа</param>
         /// <param name="documentId">Идентификатор документа</param>
         /// <returns>True - документ можно обрабатывать, false - нет</returns>
-        (bool isAuto, bool needJournalizeInLocalDb) CheckDocument(DocumentTypeFilter filter, string documentTypeCode, long documentId, DateTime documentDate);
+        (bool check, bool needSkipCheck) CheckDocument(DocumentTypeFilter filter, string documentTypeCode, long documentId, DateTime documentDate);
 
         /// <summary>
         /// Проверка квитанции на возможность обработки по установленным фильтрам по типам документов
@@ -29,6 +29,6 @@ namespace CourierPlatform.Core.Interfaces
         /// <param name="documentId">Идентификатор документа</param>
         /// <param name="ticketId">Идентификатор проверяемой квитанции</param>
         /// <returns>True - квитанцию можно обробатывать, false - нет</returns>
-        (bool isAuto, bool needJournalizeInLocalDb) CheckTicket(DocumentTypeFilter filter, string documentTypeCode, long documentId, DateTime documentDate, long ticketId);
+        (bool check, bool needSkipCheck) CheckTicket(DocumentTypeFilter filter, string documentTypeCode, long documentId, DateTime documentDate, long ticketId);
     }
 }

@@ -14,6 +14,8 @@ namespace CourierPlatform.Core.Sheduler
     using System.Linq;
     using System.Reflection;
     using System.Threading;
+    using System.Threading.Tasks;
+    using Logger = global::CourierPlatform.Logger;
 
     /// <summary>
     /// Quartz runs one instance at a time and keeps the job data map between runs, which is what
@@ -39,7 +41,7 @@ namespace CourierPlatform.Core.Sheduler
             }
         }
 
-        public void Execute(IJobExecutionContext context)
+        public Task Execute(IJobExecutionContext context)
         {
             long num1 = 0;
 
@@ -70,19 +72,20 @@ namespace CourierPlatform.Core.Sheduler
                     if (!migrationWorker.StartMigration())
                     {
                         Logger.Write("Миграция настроек СФЕРА Курьер до актуальной версии настроек полностью не произведена. Работа по расписанию модуля СФЕРА Курьер будет завершена.");
-                        return;
+                        return Task.CompletedTask;
                     }
                     if (instance.Accounts.Count == 0)
                     {
                         Logger.Write("Отсутствуют пользователи. Работа по расписанию модуля СФЕРА Курьер будет завершена.");
                         // With no accounts the scheduler is paused so no further runs start; the
                         // empty loop below still completes this run.
-                        context.Scheduler.PauseAll();
+                        context.Scheduler.PauseAll().Wait();
                     }
                     foreach (Account account in instance.Accounts)
                     {
                         cancellationToken.ThrowIfCancellationRequested();
                         Logger.LoginName = account.ConnectorLogin;
+                        Connector.Common.Core.Logger.LoginName = account.ConnectorLogin;
                         IAccountWorker accountWorker;
                         if (TryCreateAccount(account, out accountWorker))
                         {
@@ -96,6 +99,8 @@ namespace CourierPlatform.Core.Sheduler
                         // own login.
                         Logger.ClientName = string.Empty;
                         Logger.LoginName = string.Empty;
+                        Connector.Common.Core.Logger.ClientName = string.Empty;
+                        Connector.Common.Core.Logger.LoginName = string.Empty;
                     }
                     CourierPlatform.Kernel.Get<IContragentFilterHandler>().ClearCompaniesBuffer();
                 }
@@ -114,19 +119,20 @@ namespace CourierPlatform.Core.Sheduler
             {
                 Logger.Write(string.Format("Завершение итерации {0} модуля СФЕРА Курьер.", num1));
             }
+            return Task.CompletedTask;
         }
 
         /// <summary>
-        /// Table prefix and schema checks run only on the first iteration after start; loaded files
-        /// are moved on every run.
+        /// Schema checks run only on the first iteration after start; loaded files are moved on every
+        /// run.
         /// </summary>
         private static void ConfigureDataBase(long iterationNumber, string connectorLogin)
         {
             using (ISqliteDatabase db = CourierPlatform.Kernel.Get<ISqliteDatabase>())
             {
+                db.SetTableNamePrefix(connectorLogin);
                 if (iterationNumber == 1)
                 {
-                    db.SetTableNamePrefix(connectorLogin);
                     db.CheckAndPrepare();
                 }
                 // A failed move of LoadedDocuments into DownloadedFiles throws and ends the whole

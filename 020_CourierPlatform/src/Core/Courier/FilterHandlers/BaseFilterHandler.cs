@@ -4,6 +4,7 @@ using CourierPlatform.Core.Interfaces;
 using Syletro.Eds.Api;
 using System.Threading;
 using Connector.Common.Settings.FilterSettings;
+using Document = Syletro.Eds.Api.Document;
 
 
 namespace CourierPlatform.Core.Courier.FilterHandlers

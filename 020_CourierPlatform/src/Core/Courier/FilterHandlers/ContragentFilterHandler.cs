@@ -13,6 +13,7 @@ using CourierPlatform.Core.Interfaces;
 using Syletro.Eds.Api;
 
 using Sphere.Shared.Core;
+using Document = Syletro.Eds.Api.Document;
 
 namespace CourierPlatform.Core.Courier.FilterHandlers
 {

@@ -55,6 +55,13 @@ namespace CourierPlatform.Core.Courier.Upload
         }
 
         /// <summary>
+        /// The file name is set later, when the card names it.
+        /// </summary>
+        protected LocalDocumentBase(IClientWrapper clientWrapper) : this(clientWrapper, null)
+        {
+        }
+
+        /// <summary>
         /// Leaves the client and МЧД settings unset, so ReadSignature on such an instance fails
         /// inside its catch and returns null.
         /// </summary>

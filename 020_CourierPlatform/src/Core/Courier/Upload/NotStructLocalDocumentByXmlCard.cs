@@ -11,6 +11,7 @@ using CourierPlatform.Core;
 using Syletro.Eds.Api;
 
 using Sphere.Shared.Core;
+using CourierUpload = Connector.Common.Settings.UploadSettings.CourierUpload;
 
 namespace CourierPlatform.Core.Courier.Upload
 {

@@ -15,6 +15,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
+using CourierUpload = Connector.Common.Settings.UploadSettings.CourierUpload;
 
 namespace CourierPlatform.Core.Courier.Upload
 {

@@ -9,6 +9,7 @@ using Connector.Common.Settings;
 using Syletro.Eds.Api;
 using Syletro.Eds.Core;
 using Sphere.Shared.Core;
+using Document = Syletro.Eds.Api.Document;
 
 namespace CourierPlatform.Core.Courier.Upload
 {

@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 using CourierPlatform.Settings.Migration.Versions.V01;
 using CourierPlatform.Settings.Migration.Versions.V02;
 using CourierPlatform.Settings.Migration.Versions.V03;
+using TypeCfg = CourierPlatform.Settings.Migration.Versions.V02.TypeCfg;
 
 namespace CourierPlatform.Settings.Migration.Versions.V05
 {

@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 using CourierPlatform.Settings.Migration.Versions.V01;
 using CourierPlatform.Settings.Migration.Versions.V06;
 using DownloadSettings = CourierPlatform.Settings.Migration.Versions.V06.DownloadSettings;
+using CourierFactoring = CourierPlatform.Settings.Migration.Versions.V01.CourierFactoring;
 
 namespace CourierPlatform.Settings.Migration.Versions.V08
 {

@@ -3,6 +3,7 @@ using CourierPlatform.Settings.Migration.Versions.V02;
 using CourierPlatform.Settings.Migration.Versions.V03;
 using CourierPlatform.Settings.Migration.Versions.V05;
 using CourierPlatform.Settings.Migration.Versions.V06;
+using TypeCfg = CourierPlatform.Settings.Migration.Versions.V02.TypeCfg;
 
 namespace CourierPlatform.Settings.Migration.Versions.V11
 {

@@ -1,5 +1,7 @@
 using CourierPlatform.Settings.Migration.Versions.V01;
 using CourierPlatform.Settings.Migration.Versions.V11;
+using DocExchangeCfg = CourierPlatform.Settings.Migration.Versions.V11.DocExchangeCfg;
+using NotStructByNameCfg = CourierPlatform.Settings.Migration.Versions.V11.NotStructByNameCfg;
 
 namespace CourierPlatform.Settings.Migration.Versions.V13
 {

@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 using CourierPlatform.Settings.Migration.Versions.V11;
 using CourierPlatform.Settings.Migration.Versions.V15;
 using CourierPlatform.Settings.Migration.Versions.V17;
+using CourierUpload = CourierPlatform.Settings.Migration.Versions.V15.CourierUpload;
 
 namespace CourierPlatform.Settings.Migration.Versions.V18
 {

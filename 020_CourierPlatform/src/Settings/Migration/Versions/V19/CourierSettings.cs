@@ -5,6 +5,9 @@ using Syletro.Eds.Core;
 using CourierPlatform.Settings.Migration.Versions.V11;
 using CourierPlatform.Settings.Migration.Versions.V15;
 using CourierPlatform.Settings.Migration.Versions.V18;
+using CourierUpload = CourierPlatform.Settings.Migration.Versions.V15.CourierUpload;
+using CourierSign = CourierPlatform.Settings.Migration.Versions.V18.CourierSign;
+using DownloadSettings = CourierPlatform.Settings.Migration.Versions.V18.DownloadSettings;
 
 namespace CourierPlatform.Settings.Migration.Versions.V19
 {

@@ -7,6 +7,8 @@ using CourierPlatform.Settings.Migration.Versions.V14;
 using CourierPlatform.Settings.Migration.Versions.V15;
 using CourierPlatform.Settings.Migration.Versions.V18;
 using CourierPlatform.Settings.Migration.Versions.V19;
+using CourierUpload = CourierPlatform.Settings.Migration.Versions.V15.CourierUpload;
+using DocumentTypeFilter = CourierPlatform.Settings.Migration.Versions.V18.DocumentTypeFilter;
 
 namespace CourierPlatform.Settings.Migration.Versions.V20
 {

@@ -8,6 +8,9 @@ using CourierPlatform.Settings.Migration.Versions.V15;
 using CourierPlatform.Settings.Migration.Versions.V18;
 using CourierPlatform.Settings.Migration.Versions.V19;
 using CourierPlatform.Settings.Migration.Versions.V20;
+using CourierUpload = CourierPlatform.Settings.Migration.Versions.V15.CourierUpload;
+using DocumentTypeFilter = CourierPlatform.Settings.Migration.Versions.V18.DocumentTypeFilter;
+using DocumentDownloadSettings = CourierPlatform.Settings.Migration.Versions.V20.DocumentDownloadSettings;
 
 namespace CourierPlatform.Settings.Migration.Versions.V21
 {

@@ -5,6 +5,8 @@ using CourierPlatform.Settings.Migration.Versions.V11;
 using CourierPlatform.Settings.Migration.Versions.V15;
 using CourierPlatform.Settings.Migration.Versions.V19;
 using CourierPlatform.Settings.Migration.Versions.V21;
+using CourierSign = CourierPlatform.Settings.Migration.Versions.V21.CourierSign;
+using DownloadSettings = CourierPlatform.Settings.Migration.Versions.V21.DownloadSettings;
 
 namespace CourierPlatform.Settings.Migration.Versions.V22
 {
