@@ -17,6 +17,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 
 using ExpertPdf.PdfCreator;
+using Document = ExpertPdf.PdfCreator.Document;
 
 using DelayedDispatch = Syletro.Eds.Api.DelayedDispatch;
 using ClientQuery = Syletro.Eds.Api.ClientQuery;
@@ -71,7 +72,7 @@ namespace Connector.Modules.Nordavo.Core
         /// </summary>
         public void Process(CancellationToken cancellationToken)
         {
-            if (_taskProcess == 0)
+            if (_taskProcess == 0 && _nordavoSetting.EnableUploadAgreement)
             {
                 _taskProcess = 1;
                 try
@@ -109,8 +110,8 @@ namespace Connector.Modules.Nordavo.Core
         }
 
         /// <summary>
-        /// Each spreadsheet replaces ListCompany, so only the last one enumerated is processed,
-        /// though all are queued for deletion. The switch is case-sensitive: ".XLSX" is ignored.
+        /// The clients of every spreadsheet are added to ListCompany, and all are queued for
+        /// deletion. The switch is case-sensitive: ".XLSX" is ignored.
         /// Only ".htm" counts as a template, so leftover ".html" temporary files are never picked
         /// up.
         /// </summary>
@@ -126,7 +127,7 @@ namespace Connector.Modules.Nordavo.Core
                 case ".xls":
                 case ".xlsx":
                     {
-                        ListCompany = XlsParser.LoadDataFromExcel(dataFileName); _sourceFiles.Add(dataFileName);
+                        (ListCompany ?? (ListCompany = new List<ClientInfo>())).AddRange(XlsParser.LoadDataFromExcel(dataFileName)); _sourceFiles.Add(dataFileName);
                         break;
                     }
                 case ".htm":

@@ -5,7 +5,7 @@ using System.Data.OleDb;
 using System.IO;
 using System.Linq;
 using Connector.Common;
-using Excel;
+using ExcelDataReader;
 using NLog;
 
 namespace Connector.Modules.Nordavo.Core
@@ -30,10 +30,19 @@ namespace Connector.Modules.Nordavo.Core
             {
                 excelReader = ExcelReaderFactory.CreateOpenXmlReader(stream);
             }
-            // The header row is consumed as column names, so data index i is sheet row i+2. For
-            // example, i=0 is row 2.
-            excelReader.IsFirstRowAsColumnNames = true;
-            DataSet result = excelReader.AsDataSet();
+            // The header row is skipped, so data index i is sheet row i+2. For example, i=0 is
+            // row 2.
+            DataSet result = new DataSet();
+            DataTable sheet = result.Tables.Add();
+            for (int c = 0; c < excelReader.FieldCount; c++)
+            {
+                sheet.Columns.Add();
+            }
+            excelReader.Read();
+            while (excelReader.Read())
+            {
+                sheet.Rows.Add(Enumerable.Range(0, excelReader.FieldCount).Select(excelReader.GetValue).ToArray());
+            }
             excelReader.Close();
             List<ClientInfo> listClient = new List<ClientInfo>();
             var obj = new object();

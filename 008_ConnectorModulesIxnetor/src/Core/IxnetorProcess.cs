@@ -276,7 +276,16 @@ namespace Connector.Modules.Ixnetor.Core
                 cancellationToken.ThrowIfCancellationRequested();
 
                 Logger.Write($"Обработка файла [{file}].");
-                var aperak = Utils.DeserializeFromFile<Aperak>(file);
+                Aperak aperak = null;
+                try
+                {
+                    aperak = Utils.DeserializeFromFile<Aperak>(file);
+                }
+                catch (Exception e)
+                {
+                    Logger.Write($"Ошибка чтения файла [{file}].", e);
+                }
+
                 if (aperak == null)
                 {
                     Extensions.MoveFileUnderProcessingError(file, "Не удалось прочитать xml файл");

@@ -14,8 +14,6 @@ namespace Connector.Modules.PrineTo.Core
 
     using Sphere.Shared.Core;
 
-    using Logger = Connector.Modules.PrineTo.Core.Logger;
-
     /// <summary> Вспомогательный класс. </summary>
     public static class Helper
     {

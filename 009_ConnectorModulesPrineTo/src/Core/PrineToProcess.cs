@@ -14,6 +14,8 @@ using Syletro.Eds.Api;
 using Syletro.Eds.Core;
 using Ninject;
 using Sphere.Shared.Core;
+using UpdAcceptInfo = Connector.Common.UpdAcceptInfo;
+using Person = Syletro.Eds.Api.Person;
 
 namespace Connector.Modules.PrineTo.Core
 {
@@ -328,7 +330,15 @@ namespace Connector.Modules.PrineTo.Core
             foreach (var file in files)
             {
                 Logger.Write($"Обработка файла [{file}].");
-                var statusMessage = Utils.DeserializeFromFile<StatusMessage>(file);
+                StatusMessage statusMessage = null;
+                try
+                {
+                    statusMessage = Utils.DeserializeFromFile<StatusMessage>(file);
+                }
+                catch (Exception e)
+                {
+                    Logger.Write($"Ошибка чтения файла [{file}].", e);
+                }
                 if (statusMessage == null)
                 {
                     Helper.MoveFileUnderProcessingError(file, "Не удалось прочитать XML файл.");

@@ -259,9 +259,9 @@ namespace Connector.Modules.MirerelSubscription.Core
         /// </summary>
         private MirerelSettings LoadSettings()
         {
-            // The settings file lives in Courier\<login>\ next to the assembly, one per account
-            // login.
-            _settingPath = Path.Combine(Path.Combine(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Courier"), _clientWrapper.AccountConfigurations.Login), "MirerelSettings.xml");
+            // The settings file lives in the account folder Courier\<connector login>\ next to the
+            // assembly, one per account.
+            _settingPath = Path.Combine(Path.Combine(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Courier"), _clientWrapper.AccountConfigurations.ConnectorLogin), "MirerelSettings.xml");
             if (!File.Exists(_settingPath))
             {
                 CreateSettingFile();

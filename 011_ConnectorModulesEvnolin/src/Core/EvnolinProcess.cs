@@ -13,6 +13,8 @@ using Connector.Modules.Evnolin.UI;
 using Connector.Modules.Evnolin.UI.Settings;
 using Syletro.Eds.Api;
 using Syletro.Eds.Core;
+using Person = Syletro.Eds.Api.Person;
+using SignerStatus = Connector.Common.UpdAcceptInfo.SignerStatus;
 
 namespace Connector.Modules.Evnolin.Core
 {
@@ -455,10 +457,19 @@ namespace Connector.Modules.Evnolin.Core
         private void ProcessFile(string fullFileName)
         {
             Logger.Write($"Обработка файла [{fullFileName}].");
-            var aperak = Utils.DeserializeFromFile<StatusMessage>(fullFileName);
+            StatusMessage aperak = null;
+            try
+            {
+                aperak = Utils.DeserializeFromFile<StatusMessage>(fullFileName);
+            }
+            catch (Exception ex)
+            {
+                Logger.Write($"Ошибка чтения файла [{fullFileName}].", ex);
+            }
             if (aperak == null)
             {
                 Helper.MoveFileUnderProcessingError(fullFileName, "Не удалось прочитать xml файл.");
+                return;
             }
             if (Helper.ValidationAperak(aperak))
             { 

@@ -57,6 +57,7 @@ namespace Connector.Modules.Evnolin.Core
             var list = Enum.GetValues(typeof(T))
                 .Cast<T>()
                 .Where(supported.Contains)
+                .Distinct()
                 .Select(value =>
                     new
                     {

@@ -8,6 +8,12 @@ namespace Connector.Modules.PrineTo.Core.Aperak
         /// <summary> Документ с ошибками. </summary>
         Error,
         /// <summary> Документ задержан для уточнения. </summary>
-        Specify
+        Specify,
+        /// <summary> Документ принят (Accept). </summary>
+        Accepted = Accept,
+        /// <summary> Документ отклонён (Error). </summary>
+        Rejected = Error,
+        /// <summary> Документ отклонён до уточнения (Specify). </summary>
+        Declined = Specify
     }
 }

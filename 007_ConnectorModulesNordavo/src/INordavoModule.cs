@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Nordavo
+{
+    public interface INordavoModule : IAdditionalModule
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Ixnetor
+{
+    public interface IIxnetorModule : IAdditionalModule
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.PrineTo
+{
+    public interface IPrineToModule : IAdditionalModule
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.MirerelSubscription
+{
+    public interface IMirerelSubscriptionModule : IAdditionalModule
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Evnolin
+{
+    public interface IEvnolinModule : IAdditionalModule
+    {
+    }
+}
