@@ -34,8 +34,8 @@ namespace Service.UpdateWatcher
                     ["quartz.scheduler.instanceId"] = Name
                 };
                 var schedulerFactory = new StdSchedulerFactory(properties);
-                _scheduler = schedulerFactory.GetScheduler();
-                _scheduler.Start();
+                _scheduler = schedulerFactory.GetScheduler().GetAwaiter().GetResult();
+                _scheduler.Start().GetAwaiter().GetResult();
 
                 var job = JobBuilder.Create<UpdateWatcherJob>().WithIdentity(Name, Name).Build();
                 job.JobDataMap.Put("CancellationToken", cancellationToken);
@@ -47,7 +47,7 @@ namespace Service.UpdateWatcher
                         s.WithIntervalInMinutes(PeriodInMinutes).RepeatForever().WithMisfireHandlingInstructionNextWithRemainingCount();
                     })
                     .Build();
-                _scheduler.ScheduleJob(job, trigger);
+                _scheduler.ScheduleJob(job, trigger).GetAwaiter().GetResult();
             }
             catch (SchedulerException e)
             {
@@ -57,12 +57,12 @@ namespace Service.UpdateWatcher
 
         public void StopToRunLoops()
         {
-            _scheduler?.PauseAll();
+            _scheduler?.PauseAll().Wait();
         }
 
         public void WaitForLoopsToComplete()
         {
-            _scheduler?.Shutdown(true);
+            _scheduler?.Shutdown(true).Wait();
         }
 
         public void RunUpdate()

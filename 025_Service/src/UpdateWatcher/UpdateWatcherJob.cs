@@ -2,13 +2,14 @@ using Ninject;
 using Quartz;
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace Service.UpdateWatcher
 {
     [DisallowConcurrentExecution]
     public class UpdateWatcherJob : IJob
     {
-        public void Execute(IJobExecutionContext context)
+        public async Task Execute(IJobExecutionContext context)
         {
             try
             {

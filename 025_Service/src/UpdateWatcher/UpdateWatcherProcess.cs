@@ -196,7 +196,7 @@ namespace Service.UpdateWatcher
                 if (updateLauncher)
                 {
                     Logger.Write("Сборка Launcher обновлена успешно.");
-                    Process.Start(Path.Combine(Launcher, "launcher.exe"));
+                    Process.Start(Path.Combine(Launcher, "Launcher.exe"));
                 }
                 else
                 {
