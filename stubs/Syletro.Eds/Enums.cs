@@ -137,9 +137,10 @@ namespace Syletro.Eds.Core
         Main, Correction, UcdDocument, Invoice
     }
 
+    // Signer status codes of the buyer's title (new UPD format: 5, older: 1).
     public enum EdsSignerAuthorityCondition
     {
-        Operator, Buyer
+        Operator = 5, Buyer = 1
     }
 
     public enum EdsSignerAuthorityScope

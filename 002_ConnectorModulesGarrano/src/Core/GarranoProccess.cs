@@ -14,6 +14,7 @@ using Connector.Modules.Garrano.Core.Aperak;
 using Connector.Modules.Garrano.UI;
 using Ninject;
 using Sphere.Shared.Core;
+using Person = Syletro.Eds.Api.Person;
 
 namespace Connector.Modules.Garrano.Core
 {

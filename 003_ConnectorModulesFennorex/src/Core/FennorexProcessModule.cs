@@ -19,6 +19,8 @@ using Syletro.Eds.Api;
 using Syletro.Eds.Core;
 using Ninject;
 using UserControl = Connector.Modules.Fennorex.UI.SettingControl;
+using Document = Syletro.Eds.Api.Document;
+using SignerStatus = Connector.Common.UpdAcceptInfo.SignerStatus;
 
 namespace Connector.Modules.Fennorex.Core
 {

@@ -156,11 +156,11 @@ namespace Connector.Modules.Fennorex.Core
                 return false;
             }
 
-            // A comment is required only for Accepted and Error; other valid statuses pass without
+            // A comment is required only for Accept and Error; other valid statuses pass without
             // one.
             switch (status)
             {
-                case AperakType.Accepted:
+                case AperakType.Accept:
                 case AperakType.Error:
                     if (string.IsNullOrEmpty(aperak.DocumentProcessing.Comment))
                     {

@@ -9,7 +9,7 @@ namespace Connector.Modules.PelroRo.Core
     public static class Extensions
     {
 
-        public static DateTime? GetCorrectDate(string inputString)
+        public static DateTime? GetCorrectDate(this string inputString)
         {
 
             if (String.IsNullOrEmpty(inputString))
@@ -24,7 +24,7 @@ namespace Connector.Modules.PelroRo.Core
         }
 
 
-        public static Sphere.Shared.Core.Person GetPerson(string fullName, IClientWrapper clientWrapper = null)
+        public static Sphere.Shared.Core.Person GetPerson(this string fullName, IClientWrapper clientWrapper = null)
         {
             try
             {

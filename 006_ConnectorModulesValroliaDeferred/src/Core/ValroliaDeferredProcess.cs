@@ -87,7 +87,7 @@ namespace Connector.Modules.Valrolia.Deferred.Core
         public void EventProcessed()
         {
             // Writes to the file path chosen by the last LoadSettings call.
-            Helper.SaveSettings(_userSettingControl.GetSettings());
+            Helper.SaveSettings(((SettingControl)UserControl).GetSettings());
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Document = Syletro.Eds.Api.Document;
 
 namespace Connector.Modules.Fennorex.Core.DownloadDocument
 {
@@ -110,7 +111,7 @@ namespace Connector.Modules.Fennorex.Core.DownloadDocument
             }
             // Otherwise any overlap between the document's actions and the RouteStageActions mask
             // is enough.
-            return (document.Actions & RouteStageActions) != 0;
+            return ((DocumentActions)document.Actions & RouteStageActions) != 0;
         }
 
         /// <summary>
@@ -210,7 +211,8 @@ namespace Connector.Modules.Fennorex.Core.DownloadDocument
             try
             {
                 var result = documentEvents
-                    .Where(documentEvent => (form == DocumentForm.ArchiveMode && ArchiveEventTypes.Contains(documentEvent.EventType)) ||
+                    // The module's own event types lead to either form.
+                    .Where(documentEvent => _documentEventTypes.Contains(documentEvent.EventType) || (form == DocumentForm.ArchiveMode && ArchiveEventTypes.Contains(documentEvent.EventType)) ||
                                             (form == DocumentForm.SingleMode && SingleEventTypes.Contains(documentEvent.EventType)))
                     .GroupBy(x => x.DocumentId)
                     .Select(x => new { Document = _clientWrapper.GetDocumentCard(x.Key).Item2, DocumentEvents = x.ToList() })
@@ -225,7 +227,7 @@ namespace Connector.Modules.Fennorex.Core.DownloadDocument
                             (x.Document.IsDocflowCompleted || (!_settings.Document.IsDocflowCompleted && !twoStageMode || twoStageMode && form == DocumentForm.SingleMode)))
                         {
                             return NeedDownload(x.Document, _clientWrapper.CompanyId, x.DocumentEvents, cancellationToken) &&
-                                   _baseFilterHandler.CheckDocument(_settings.Filters, Document: x.Document, ClientWrapper: _clientWrapper, CancellationToken: cancellationToken).Item1;
+                                   _baseFilterHandler.CheckDocument(_settings.Filters, null, x.Document, _clientWrapper, cancellationToken).Item1;
                         }
                         return false;
                     }).ToDictionary(x => x.Document, x => x.DocumentEvents);

@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Garrano
+{
+    public interface IGarranoModule : IAdditionalModule
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Fennorex
+{
+    public interface IFennorexModule : IAdditionalModule
+    {
+    }
+}

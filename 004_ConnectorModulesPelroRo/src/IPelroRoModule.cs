@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.PelroRo
+{
+	public interface IPelroRoModule : IAdditionalModule
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Valrolia
+{
+    public interface IValroliaModule : IAdditionalModule
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Valrolia.Deferred
+{
+    public interface IValroliaDeferredModule : IAdditionalModule
+    {
+    }
+}
