@@ -41,7 +41,7 @@ namespace Connector.Common.UpdAcceptInfo
 		AuthorizedOfAnotherOrganization = AuthorizedEntity,
 		[XmlIgnore, Description("Работник иной уполномоченной организации")]
 		Authorized = AuthorizedEntity,
-		[XmlIgnore, Description("Работник организации – составителя файла обмена информации покупателя, если составитель файла обмена информации покупателя не является покупателем")]
-		InformationContent = BuyerInformationFile,
+		[XmlIgnore, Description("Работник организации – составителя информации покупателя")]
+		InformationContent = SellerInformation,
 	}
 }
