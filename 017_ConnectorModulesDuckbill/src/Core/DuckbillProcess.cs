@@ -154,11 +154,11 @@ namespace Connector.Modules.Duckbill.Core
             }
 
             _taskResult = true;
-            // Cancellation is checked once, after the flag is set; the finally below still clears
-            // the flag when this throws.
-            cancellationToken.ThrowIfCancellationRequested();
             try
             {
+                // Cancellation is checked once, after the flag is set; the finally below still clears
+                // the flag when this throws.
+                cancellationToken.ThrowIfCancellationRequested();
                 // Settings are reread on every run, so edits saved from the panel apply on the
                 // next run.
                 _setting = LoadSettings();
@@ -370,7 +370,9 @@ namespace Connector.Modules.Duckbill.Core
             foreach (string fileName in aperaks)
             {
                 Logger.Write($"Обработка файла [{fileName}].");
-                var aperak = Utils.DeserializeFromFile<Aperak>(fileName);
+                Aperak aperak;
+                try { aperak = Utils.DeserializeFromFile<Aperak>(fileName); }
+                catch (Exception) { aperak = null; }
                 if (aperak == null)
                 {
                     // Unreadable XML is moved into the ProcessingError subfolder so it is not

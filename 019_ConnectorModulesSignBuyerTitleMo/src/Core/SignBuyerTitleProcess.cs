@@ -61,7 +61,7 @@ namespace Connector.Modules.SignBuyerTitleModule.Core
 
         /// <summary>
         /// Matches on file name only, ignoring case under the current culture, and the first match
-        /// wins. A card with no FileName throws here, which ends the whole pass.
+        /// wins.
         /// </summary>
         private string FindTitleFile(BuyerTitleCard card)
         {
@@ -145,11 +145,13 @@ namespace Connector.Modules.SignBuyerTitleModule.Core
                     continue;
                 }
 
-                BuyerTitleCard card = Utils.DeserializeFromFile<BuyerTitleCard>(file);
+                BuyerTitleCard card;
+                try { card = Utils.DeserializeFromFile<BuyerTitleCard>(file); }
+                catch (Exception) { card = null; }
 
-                // An unreadable card stays in place and is retried each pass until the age limit
-                // moves it to ProcessingError.
-                if (card == null)
+                // An unreadable card, or one without FileName, stays in place and is retried each
+                // pass until the age limit moves it to ProcessingError.
+                if (card?.FileName == null)
                 {
                     continue;
                 }
@@ -291,6 +293,11 @@ namespace Connector.Modules.SignBuyerTitleModule.Core
         /// признак обработки по событиям
         /// </summary>
         public bool UseSubscription => false;
+
+        /// <summary>
+        /// Модуль не привязан к проекту клиента.
+        /// </summary>
+        string IAdditionalModule.ProjectHashCode => null;
 
         /// <summary>
         /// Освобождение ресурсов

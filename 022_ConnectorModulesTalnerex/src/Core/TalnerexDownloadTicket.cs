@@ -72,7 +72,7 @@ namespace Connector.Modules.Talnerex.Core
         /// <summary>
         /// Логгер.
         /// </summary>
-        public Logger Logger => HLogger.Logger;
+        public NLog.Logger Logger => HLogger.Logger;
 
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Connector.Common.Settings;
 
 namespace Connector.Modules.Calmelor.UI.DataGrid
 {

@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Duckbill
+{
+    public interface IDuckbillModule : IAdditionalModule
+    {
+    }
+}

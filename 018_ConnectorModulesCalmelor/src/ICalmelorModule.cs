@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Calmelor
+{
+    public interface ICalmelorModule : IAdditionalModule
+    {
+    }
+}

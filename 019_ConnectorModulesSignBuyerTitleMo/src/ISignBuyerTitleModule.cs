@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.SignBuyerTitleModule
+{
+    public interface ISignBuyerTitleModule : IAdditionalModule
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Talnerex
+{
+    public interface ITalnerexModule : IAdditionalModule
+    {
+    }
+}
