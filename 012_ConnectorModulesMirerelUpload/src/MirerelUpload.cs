@@ -54,7 +54,8 @@ namespace Connector.Modules.MirerelUpload
                 try
                 {
                     cancellationToken.ThrowIfCancellationRequested();
-                    AgreementDelayedDispatch();
+                    if (_setting.EnableProcess)
+                        AgreementDelayedDispatch();
                 }
                 finally
                 {
@@ -259,6 +260,9 @@ namespace Connector.Modules.MirerelUpload
         void AddFileSecurity(string fileName, string account,
                    FileSystemRights rights, AccessControlType controlType)
         {
+            // Windows ACLs only; other systems have none to grant.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return;
 
             FileSecurity fSecurity = File.GetAccessControl(fileName);
 
@@ -318,6 +322,7 @@ namespace Connector.Modules.MirerelUpload
             _settingpath = System.IO.Path.Combine(System.IO.Path.Combine(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "Courier"), _clientWrapper.AccountConfigurations.ConnectorLogin), "MirerelUploadSettings.xml");
             if (!File.Exists(_settingpath))
             {
+                Directory.CreateDirectory(System.IO.Path.GetDirectoryName(_settingpath));
                 CreateSettingFile();
             }
             MirerelUploadLogger.Logger.Info("Настройки модуля, файл " + _settingpath);

@@ -6,7 +6,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Xml.Serialization;
 
-namespace Connector.Modules.Pririvia.Core
+namespace Connector.Modules.PririVia.Core
 {
     class Helper
     {

@@ -1,6 +1,6 @@
 using Connector.Common;
 using Connector.Modules.PririVia.UI;
-using Connector.Modules.Pririvia.Core;
+using Connector.Modules.PririVia.Core;
 using Syletro.Eds.Api;
 using Syletro.Eds.Core;
 using System;
@@ -12,7 +12,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.XPath;
-using Helper = Connector.Modules.Pririvia.Core.Helper;
+using Helper = Connector.Modules.PririVia.Core.Helper;
 
 namespace Connector.Modules.PririVia.Core
 {

@@ -58,7 +58,7 @@ namespace Connector.Modules.Belritro.Core
         public void Dispose() => _userSettingControl?.Dispose();
 
         /// <inheritdoc />
-        public void EventProcessed() => Helper.SaveSettings(_userSettingControl.GetSettings());
+        public void EventProcessed() => Helper.SaveSettings(((SettingControl)UserControl).GetSettings());
 
         /// <inheritdoc />
         public void Init(IClientWrapper clientWrapper) => _clientWrapper = clientWrapper;

@@ -1,5 +1,6 @@
 using Connector.Common;
 using Connector.Modules.Belritro.Core;
+using ILogger = Connector.Modules.Belritro.Core.ILogger;
 using Connector.Modules.Belritro.Core.Upload;
 using Connector.Modules.Belritro.Settings;
 using System;

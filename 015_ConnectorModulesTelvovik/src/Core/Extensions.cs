@@ -47,7 +47,7 @@ namespace Connector.Modules.Telvovik.Core
         {
             // Only enum members present in supported reach the list; an empty set gives an empty
             // combo box with nothing selected.
-            var options = Enum.GetValues(typeof(T)).Cast<T>()
+            var options = Enum.GetValues(typeof(T)).Cast<T>().Distinct()
                 .Where(supported.Contains).Select(value =>
                 {
                     var description = (value.GetType().GetField(value.ToString())
@@ -74,7 +74,7 @@ namespace Connector.Modules.Telvovik.Core
         /// </summary>
         /// <param name="settings">Настройки.</param>
         /// <param name="settingPath">Путь к файлу.</param>
-        public static void SaveSettings(TelvovikSettings settings, string settingPath)
+        public static void SaveSettings(this TelvovikSettings settings, string settingPath)
         {
             // Failures are only logged; a caller cannot tell whether the file was written.
             try
@@ -101,7 +101,7 @@ namespace Connector.Modules.Telvovik.Core
         /// <param name="updTicket">Данные УПД.</param>
         /// <param name="user">Информация о сертификате.</param>
         /// <returns>Обновленный УПД.</returns>
-        public static byte[] UpdateTitle(FileContent updTicket, User user)
+        public static byte[] UpdateTitle(this FileContent updTicket, User user)
         {
             byte[] updData = null;
             try

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Connector.Common;
 using Connector.Modules.Telvovik.Core;
+using UpdAcceptInfo = Connector.Common.UpdAcceptInfo;
 
 namespace Connector.Modules.Telvovik.UI
 {

@@ -5,6 +5,7 @@ namespace Connector.Modules.Belritro.Core.Aperak
     using System.IO;
     using System.Linq;
     using Connector.Common;
+    using ILogger = Connector.Modules.Belritro.Core.ILogger;
     using Connector.Modules.Belritro.Settings;
     using Syletro.Eds.Api;
     using Syletro.Eds.Api.Enums;

@@ -6,6 +6,7 @@ namespace Connector.Modules.Belritro.Core.Upload
     using System.Text.RegularExpressions;
     using System.Threading;
     using Connector.Common;
+    using ILogger = Connector.Modules.Belritro.Core.ILogger;
     using Connector.Modules.Belritro.Settings;
     using Syletro.Eds.Api;
 

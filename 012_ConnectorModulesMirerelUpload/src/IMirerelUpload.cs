@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.MirerelUpload
+{
+    public interface IMirerelUpload : IAdditionalModule
+    {
+    }
+}

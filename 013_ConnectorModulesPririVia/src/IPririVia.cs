@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.PririVia
+{
+    public interface IPririVia : IAdditionalModule
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Belritro
+{
+    public interface IBelritroModule : IAdditionalModule
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Telvovik
+{
+    public interface ITelvovikModule : IAdditionalModule
+    {
+    }
+}

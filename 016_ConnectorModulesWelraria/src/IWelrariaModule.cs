@@ -1,0 +1,8 @@
+using Connector.Common;
+
+namespace Connector.Modules.Welraria
+{
+    public interface IWelrariaModule : IAdditionalModule
+    {
+    }
+}
