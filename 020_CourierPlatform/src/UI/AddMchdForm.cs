@@ -310,8 +310,8 @@ namespace CourierPlatform.UI
             this.buttonOK = new System.Windows.Forms.Button();
             this.buttonCancel = new System.Windows.Forms.Button();
             this.textBoxInternalRegistrationNumber = new System.Windows.Forms.TextBox();
-            this.nullableDateTimePickerInternalRegistrationDate = new CourierPlatform.UI.Custom.NullableDateTimePicker();
-            this.nullableDateTimePickerStartDate = new CourierPlatform.UI.Custom.NullableDateTimePicker();
+            this.nullableDateTimePickerInternalRegistrationDate = new global::CourierPlatform.UI.Custom.NullableDateTimePicker();
+            this.nullableDateTimePickerStartDate = new global::CourierPlatform.UI.Custom.NullableDateTimePicker();
             this.buttonSignaturePath = new System.Windows.Forms.Button();
             this.textBoxSignaturePath = new System.Windows.Forms.TextBox();
             this.textBoxAccessMode = new System.Windows.Forms.TextBox();

@@ -40,7 +40,7 @@ namespace CourierPlatform.UI
             _comboBoxApiStand.DisplayMember = nameof(ApiStand.Text);
             _comboBoxApiStand.ValueMember = nameof(ApiStand.Value);
             _comboBoxApiStand.DataSource = ApiStands;
-            _comboBoxApiStand.SelectedItem = ApiStands.FirstOrDefault(x => x.Value == courierSettings.ApiUrl) ?? ApiStands[0];
+            Load += (s, e) => _comboBoxApiStand.SelectedItem = ApiStands.FirstOrDefault(x => x.Value == courierSettings.ApiUrl) ?? ApiStands[0];
             _numericExchangePeriod.Value = ConvertExchangePeriodToRange(courierSettings.ExchangePeriod);
             var buttonOk = new Button { Text = "ОК", Location = new Point(250, 82), DialogResult = DialogResult.OK };
             buttonOk.Click += (s, e) => SaveSettings();

@@ -1,6 +1,7 @@
 using Connector.Common;
 using Connector.Common.Core;
 using Connector.Common.Settings;
+using Connector.Common.Settings.FilterSettings;
 using Syletro.Eds.Core;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,5 @@
 using Connector.Common.Settings;
+using UploadSettings = Connector.Common.Settings.UploadSettings;
 using System;
 using System.Windows.Forms;
 

@@ -22,9 +22,9 @@ namespace CourierPlatform.UI
             this.labelViewType = new System.Windows.Forms.Label();
             this.textBoxInternalRegistrationNumber = new System.Windows.Forms.TextBox();
             this.textBoxFilePath = new System.Windows.Forms.TextBox();
-            this.nullableDateTimePickerInternalRegistrationDate = new CourierPlatform.UI.Custom.NullableDateTimePicker();
+            this.nullableDateTimePickerInternalRegistrationDate = new global::CourierPlatform.UI.Custom.NullableDateTimePicker();
             this.buttonFilePath = new System.Windows.Forms.Button();
-            this.nullableDateTimePickerStartDate = new CourierPlatform.UI.Custom.NullableDateTimePicker();
+            this.nullableDateTimePickerStartDate = new global::CourierPlatform.UI.Custom.NullableDateTimePicker();
             this.comboBoxViewType = new System.Windows.Forms.ComboBox();
             this.buttonSignaturePath = new System.Windows.Forms.Button();
             this.labelUuid = new System.Windows.Forms.Label();
@@ -346,8 +346,8 @@ namespace CourierPlatform.UI
         private System.Windows.Forms.CheckBox checkBoxSettingsEnable;
         private System.Windows.Forms.GroupBox groupBoxDefaultMchdSettings;
         private System.Windows.Forms.TextBox textBoxInternalRegistrationNumber;
-        private CourierPlatform.UI.Custom.NullableDateTimePicker nullableDateTimePickerInternalRegistrationDate;
-        private CourierPlatform.UI.Custom.NullableDateTimePicker nullableDateTimePickerStartDate;
+        private global::CourierPlatform.UI.Custom.NullableDateTimePicker nullableDateTimePickerInternalRegistrationDate;
+        private global::CourierPlatform.UI.Custom.NullableDateTimePicker nullableDateTimePickerStartDate;
         private System.Windows.Forms.Button buttonSignaturePath;
         private System.Windows.Forms.TextBox textBoxSignaturePath;
         private System.Windows.Forms.TextBox textBoxAccessMode;

@@ -18,7 +18,7 @@ namespace CourierPlatform.UI
         private const int UuidLength = 36;
         private readonly List<KeyValuePair<MchdViewType, string>> _viewTypes = new List<KeyValuePair<MchdViewType, string>>()
         {
-            new KeyValuePair<MchdViewType, string>(MchdViewType.Files, "в виде файлов"),
+            new KeyValuePair<MchdViewType, string>(MchdViewType.File, "в виде файлов"),
             new KeyValuePair<MchdViewType, string>(MchdViewType.Metadata, "в виде метаданных")
         };
 
@@ -127,7 +127,7 @@ namespace CourierPlatform.UI
                     // field for Metadata.
                     labelFilePath.Enabled = textBoxFilePath.Enabled = buttonFilePath.Enabled = labelSignaturePath.Enabled = buttonSignaturePath.Enabled
                         = textBoxSignaturePath.Enabled
-                            = (MchdViewType)comboBoxViewType.SelectedValue == MchdViewType.Files;
+                            = (MchdViewType)comboBoxViewType.SelectedValue == MchdViewType.File;
 
                     labelAccessMode.Enabled = textBoxAccessMode.Enabled
                             = (MchdViewType)comboBoxViewType.SelectedValue == MchdViewType.Metadata;
@@ -152,7 +152,7 @@ namespace CourierPlatform.UI
 
             MchdViewType selectedViewType = (MchdViewType)comboBoxViewType.SelectedValue;
 
-            if (selectedViewType == MchdViewType.Files)
+            if (selectedViewType == MchdViewType.File)
             {
                 if (string.IsNullOrWhiteSpace(textBoxFilePath.Text))
                 {
@@ -240,6 +240,9 @@ namespace CourierPlatform.UI
             // Set last; with both checkboxes on, this reselects the view type and recomputes which
             // fields are enabled.
             comboBoxViewType.SelectedValue = defaultMchd.MchdViewType;
+            // A stored type the list does not offer (the default StatusMark) selects nothing; take the first.
+            if (comboBoxViewType.SelectedIndex < 0)
+                comboBoxViewType.SelectedIndex = 0;
         }
 
         private void TextBoxFilePathTextChanged(object sender, EventArgs e)
@@ -267,7 +270,7 @@ namespace CourierPlatform.UI
 
             MchdViewType selectedViewType = (MchdViewType)comboBoxViewType.SelectedValue;
 
-            if (selectedViewType == MchdViewType.Files)
+            if (selectedViewType == MchdViewType.File)
             {
                 // File.Exists returns false for an empty path, so this reports too if it runs
                 // unguarded.

@@ -147,27 +147,27 @@ namespace CourierPlatform.UI {
 				// keeps its old text.
 				switch (_courierSettings.ApiUrl)
 				{
-					case "https://courier-api.vendor.example/":
+					case "https://courier-api.provider.example/":
 						{
 							textBoxApiServer.Text = "Промышленный стенд";
 							break;
 						}
-					case "https://courier-api-vc.vendor.example/":
+					case "https://courier-api-vc.provider.example/":
 						{
 							textBoxApiServer.Text = "Промышленный стенд(vc)";
 							break;
 						}
-					case "https://courier-demo.vendor.example/api/":
+					case "https://courier-demo.provider.example/api/":
 						{
 							textBoxApiServer.Text = "Демонстрационный стенд";
 							break;
 						}
-					case "https://courier-test-api.vendor.example/":
+					case "https://courier-test-api.provider.example/":
 						{
 							textBoxApiServer.Text = "Тестовый стенд";
 							break;
 						}
-					case "https://courier-api-ntest.vendor.example/":
+					case "https://courier-api-ntest.provider.example/":
 						{
 							textBoxApiServer.Text = "Нагрузочное тестирование";
 							break;
@@ -304,32 +304,32 @@ namespace CourierPlatform.UI {
 			// An ApiUrl that matches none of these cases leaves the previous text in the box.
 			switch (_courierSettings.ApiUrl)
 			{
-				case "https://courier-api.vendor.example/":
+				case "https://courier-api.provider.example/":
 					{
 						textBoxApiServer.Text = "Промышленный стенд";
 						break;
 					}
-				case "https://courier-api-vc.vendor.example/":
+				case "https://courier-api-vc.provider.example/":
 					{
 						textBoxApiServer.Text = "Промышленный стенд(vc)";
 						break;
 					}
-				case "https://courier-demo.vendor.example/api/":
+				case "https://courier-demo.provider.example/api/":
 					{
 						textBoxApiServer.Text = "Демонстрационный стенд";
 						break;
 					}
-				case "https://courier-demo-api.vendor.example/":
+				case "https://courier-demo-api.provider.example/":
 					{
 						textBoxApiServer.Text = "Демонстрационный стенд *";
 						break;
 					}
-				case "https://courier-test-api.vendor.example/":
+				case "https://courier-test-api.provider.example/":
 					{
 						textBoxApiServer.Text = "Тестовый стенд";
 						break;
 					}
-				case "https://courier-api-ntest.vendor.example/":
+				case "https://courier-api-ntest.provider.example/":
 					{
 						textBoxApiServer.Text = "Нагрузочное тестирование";
 						break;

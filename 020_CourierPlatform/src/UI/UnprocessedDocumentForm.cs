@@ -74,8 +74,9 @@ namespace CourierPlatform.UI
             try
             {
                 // The cast assumes each combo item's index equals its CustomDocumentType value, so
-                // the item order BindEnumToCombobox produces must follow the enum order.
-                var documentType = ((CustomDocumentType)comboBoxDocumentType.SelectedIndex).GetEnumMemberValue();
+                // the item order BindEnumToCombobox produces must follow the enum order. "Все" (All)
+                // has no code and means no type filter.
+                var documentType = comboBoxDocumentType.SelectedIndex > 0 ? ((CustomDocumentType)comboBoxDocumentType.SelectedIndex).GetEnumMemberValue() : null;
 
                 var f = new ApiDocumentFilter
                 
