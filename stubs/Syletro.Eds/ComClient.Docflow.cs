@@ -158,7 +158,8 @@ namespace Syletro.Eds.Api
                         DocumentRelationType = ticket == null ? DocumentRelationType.Main : DocumentRelationType.Related,
                         TicketId = ticket?.Id,
                         TicketType = ticket?.Type,
-                        ExtendedTicketType = ticket?.ExtendedType
+                        ExtendedTicketType = ticket?.ExtendedType ?? (Invoiced(st.Docs.FirstOrDefault(r => r.Doc.Id == documentId)?.Doc.DocumentTypeCode)
+                            ? ExtendedDocumentType.INVOICE : (ExtendedDocumentType?)null)
                     }
                 });
         }
@@ -185,6 +186,7 @@ namespace Syletro.Eds.Api
                 NeedReply = needReply
             };
             st.Tickets.Add(new TicketRecord { Ticket = ticket, From = from, To = to });
+            Emit(st, to, documentId, ticket, DocumentEventType.CreateTicket, DocumentEventType.NewIncomingReceipt);
             return ticket;
         }
 
@@ -245,6 +247,9 @@ namespace Syletro.Eds.Api
             typeCode.StartsWith("UPD", StringComparison.OrdinalIgnoreCase) || typeCode.StartsWith("UCD", StringComparison.OrdinalIgnoreCase)
             || new[] { "SF", "CSF", "TN", "WAYBILL", "ACTFNS", "TOVTORG", "PRIRASXPRIN" }.Contains(typeCode.ToUpperInvariant());
 
+        /// <summary>Documents that carry an invoice (УПД/УКД with the СЧФ/КСЧФ function, СФ, КСФ); their events have the extended type INVOICE.</summary>
+        private static bool Invoiced(string typeCode) => typeCode != null && IsFormal(typeCode) && typeCode.ToUpperInvariant().Contains("SF");
+
         private static TransportDocumentType TransportType(string typeCode)
         {
             var code = typeCode.ToUpperInvariant();
@@ -257,18 +262,24 @@ namespace Syletro.Eds.Api
             return code == "TN" || code == "WAYBILL" || code == "TOVTORG" ? TransportDocumentType.ConsignmentNote : TransportDocumentType.CommonDocument;
         }
 
-        private static string ReadText(byte[] xml, string element)
+        private static XDocument Xml(byte[] content)
         {
             try
             {
-                using (var stream = new MemoryStream(xml ?? new byte[0]))
-                    return XDocument.Load(stream).Descendants().FirstOrDefault(e => e.Name.LocalName == element)?.Value;
+                using (var stream = new MemoryStream(content ?? new byte[0]))
+                    return XDocument.Load(stream);
             }
             catch (Exception)
             {
                 return null;
             }
         }
+
+        private static string ReadText(byte[] xml, string element) => Xml(xml)?.Descendants().FirstOrDefault(e => e.Name.LocalName == element)?.Value;
+
+        /// <summary>A document listing veterinary certificates (ТекстИнф with Идентиф "ВСД"): its receiver confirms them in Mercury.</summary>
+        private static bool Mercury(byte[] xml) =>
+            Xml(xml)?.Descendants().Any(e => e.Name.LocalName == "ТекстИнф" && Same((string)e.Attribute("Идентиф"), "ВСД")) == true;
 
         /// <summary>Reads FNS format data (КНД, version) from XML content; other files get their form by extension.</summary>
         private static void ReadFormat(Document d, byte[] content)
@@ -345,6 +356,9 @@ namespace Syletro.Eds.Api
                     ? Actions.AcceptWithTicket | Actions.SendReceiveTicket | Actions.SignAccept
                     : card.RequestSign ? Actions.Sign | Actions.SignWithTicket : 0)
             };
+            // An УПД/УКД is signed with the buyer's title; one listing veterinary certificates also asks for their confirmation.
+            if (d.Type == TransportDocumentType.InvoiceProductUpd || d.Type == TransportDocumentType.InvoiceProductUcd)
+                r.ReceiverActions |= Actions.SignWithTicket | (Mercury(content) ? Actions.ConfirmMercury : 0);
             r.SenderRoute.Add(new DocumentRouteStage { Number = 1, UserLogin = senderLogin, ProcessedByLogin = senderLogin });
             r.ReceiverRoute.Add(new DocumentRouteStage { Number = 1 });
             SetStatus(r, DocumentStatus.Sended);
@@ -364,6 +378,16 @@ namespace Syletro.Eds.Api
                 events.Add(DocumentEventType.AvailableForSigning);
             Emit(st, receiver.Id, d.Id, null, events.ToArray());
 
+            if (Invoiced(d.DocumentTypeCode))
+            {
+                // The operator confirms the date of an invoice to both sides: to the sender under the document's type, to the receiver as incoming.
+                foreach (var (to, code) in new[] { (sender.Id, d.DocumentTypeCode), (receiver.Id, "IN_" + d.DocumentTypeCode) })
+                {
+                    var confirmation = new XElement("Подтверждение", new XAttribute("ИдДок", d.Id), new XAttribute("ИмяФайла", d.Filename ?? string.Empty), new XAttribute("ДатаВремя", now.ToString("s")));
+                    AddTicket(st, d.Id, 0, to, TransportDocumentType.RECEIPT, Enum.TryParse(code, true, out ExtendedDocumentType type) ? type : ExtendedDocumentType.INVOICE,
+                        new FileContent { Content = System.Text.Encoding.UTF8.GetBytes(confirmation.ToString()), Filename = $"Подтверждение_{d.Id}_{to}.xml", MimeType = "text/xml" }, null, false);
+                }
+            }
             if (formal)
             {
                 // The receiver owes a signed receipt notice for a formalized document.

@@ -325,10 +325,11 @@ namespace Syletro.Eds.Api
             var to = parent != null ? (parent.From == Me ? parent.To : parent.From) : Counterpart(Find(st, parentId));
             foreach (var t in st.Tickets.Where(t => t.To == Me && t.Ticket.NeedReply && (t == parent || parent == null && t.Ticket.DocumentId == documentId)))
                 t.Ticket.NeedReply = false;
+            // A delivery receipt answers a receipt (the notice) or the document itself.
             var delivery = purpose == TicketPurpose.Delivery;
             return SendTicket(st, documentId, to, ticket,
-                delivery ? TransportDocumentType.TicketDeliveryConfirmation : TransportDocumentType.TicketGeneral,
-                delivery ? ExtendedDocumentType.DELIVERY_NOTIFICATION : ExtendedDocumentType.Ticket,
+                !delivery ? TransportDocumentType.TicketGeneral : parent != null ? TransportDocumentType.RECEIPT : TransportDocumentType.DELIVERY_NOTIFICATION,
+                !delivery ? ExtendedDocumentType.Ticket : parent != null ? ExtendedDocumentType.DOCUMENT_RECEIPT_RECEIPT : ExtendedDocumentType.ATTACHED_DOCUMENT_RECEIPT,
                 delivery ? DocumentEventType.TransportTicketReceived : DocumentEventType.TechnologicalTicketReceived, DocumentEventType.RECEIPT_DELIVERED);
         });
 
