@@ -259,6 +259,7 @@ namespace Launcher
             {
                 if (!File.Exists(destinationFileName))
                 {
+                    Directory.CreateDirectory(Path.GetDirectoryName(destinationFileName));
                     File.Move(sourceFileName, destinationFileName);
                 }
                 else
