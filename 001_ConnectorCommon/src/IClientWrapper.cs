@@ -124,7 +124,7 @@ namespace Connector.Common
         bool SignDocument(Document document);
 
         /// <summary>
-        /// Signs the document; with parentFirst its attachments are signed before it.
+        /// Signs the document; with parentFirst its parent documents are signed before it.
         /// </summary>
         bool SignDocument(Document document, bool parentFirst);
 

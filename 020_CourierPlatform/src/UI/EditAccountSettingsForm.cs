@@ -147,6 +147,12 @@ namespace CourierPlatform.UI
         /// </summary>
         private void DownloadDocuments(DateTime from, DateTime to)
         {
+            var status = CourierPlatform.Kernel.Get<ILicensesWorker>().GetStatusLicense(_account.Inn, _account.Kpp);
+            if (status != StatusLicense.Success)
+            {
+                MessageBox.Show($"Результат проверки лицензии: {status.GetDescription()}", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             Cursor.Current = Cursors.WaitCursor;
             try
             {

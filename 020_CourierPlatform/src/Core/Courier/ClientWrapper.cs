@@ -255,7 +255,7 @@ namespace CourierPlatform.Core.Courier
             }
         }
 
-        public List<Attachment> GetAttachments(long documentId) => throw new NotSupportedException();
+        public List<Attachment> GetAttachments(long documentId) => ComClient.DocumentAttachments(documentId).ToList();
 
         public string GetEdiCode(string inn, string ogrn, string kpp) => GetCompany(inn, ogrn, kpp).Value?.Code;
 
