@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Connector.Common;
@@ -13,8 +12,6 @@ using CourierPlatform.Core.Courier;
 using CourierPlatform.Core.Interfaces;
 using CourierPlatform.Settings;
 using Ninject;
-using Ninject.Infrastructure;
-using Ninject.Planning.Bindings;
 
 namespace CourierPlatform.UI
 {
@@ -58,10 +55,7 @@ namespace CourierPlatform.UI
             _mchdControl = new EditAccountSettingsMchdControl(_edited.Mchd, clientWrapper) { Dock = DockStyle.Fill };
             tabs.TabPages.Add(new TabPage("МЧД") { Controls = { _mchdControl } });
 
-            var bindings = (Multimap<Type, IBinding>)typeof(KernelBase).GetField("bindings", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(CourierPlatform.Kernel);
-            _modules = (bindings ?? new Multimap<Type, IBinding>()).SelectMany(x => x.Value)
-                .Where(x => x.Target == BindingTarget.Type && typeof(IAdditionalModule).IsAssignableFrom(x.Service))
-                .Select(x => x.Service).Distinct()
+            _modules = UserModulesFactory.GetAdditionalModuleServices(CourierPlatform.Kernel)
                 .Select(x => (IUserModule)CourierPlatform.Kernel.Get(x))
                 .ToArray();
             foreach (var module in _modules)

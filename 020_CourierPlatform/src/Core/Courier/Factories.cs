@@ -84,7 +84,7 @@ namespace CourierPlatform.Core.Courier
                 typeof(ISubscriptionWorker), typeof(IDownloadDocument), typeof(IDownloadTicket), typeof(IAutoSigner),
                 typeof(IAutosignerTickets), typeof(IStatusMonitoring), typeof(IUpload), typeof(IUploadTicket)
             };
-            services.AddRange(GetAdditionalModuleServices());
+            services.AddRange(GetAdditionalModuleServices(_kernel));
 
             var modules = new List<IUserModule>();
             foreach (var service in services)
@@ -109,10 +109,10 @@ namespace CourierPlatform.Core.Courier
         /// <summary>
         /// Модули, привязанные другими библиотеками как IAdditionalModule.
         /// </summary>
-        private IEnumerable<Type> GetAdditionalModuleServices()
+        public static IEnumerable<Type> GetAdditionalModuleServices(IKernel kernel)
         {
             var field = typeof(KernelBase).GetField("bindings", BindingFlags.NonPublic | BindingFlags.Instance);
-            var bindings = (Multimap<Type, IBinding>)field?.GetValue(_kernel);
+            var bindings = (Multimap<Type, IBinding>)field?.GetValue(kernel);
             return bindings == null
                 ? Enumerable.Empty<Type>()
                 : bindings.SelectMany(x => x.Value)
