@@ -42,8 +42,9 @@ namespace CourierPlatform.Core
                 }
                 catch (Exception e)
                 {
-                    // Only the message text is logged.
-                    Logger.Write($"Ошибка десериализации файла атрибутов {attributePath} message:" + e.Message + " ");
+                    // Only the message text is logged; the exception handed to the logger is a
+                    // new, empty one.
+                    Connector.Common.Core.Logger.Write($"Ошибка десериализации файла атрибутов {attributePath} message:" + e.Message + " ", new Exception());
                 }
             }
                     
