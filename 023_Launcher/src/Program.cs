@@ -108,7 +108,7 @@ namespace Launcher
 
             try
             {
-                var processes = Process.GetProcessesByName(ConnectorUiName);
+                var processes = UiProcesses.Get(ConnectorUiName);
                 if (processes.Any())
                 {
                     Logger.Write("Закрытие графического интерфейса.");
@@ -217,7 +217,7 @@ namespace Launcher
                 }
 
                 // A UI started meanwhile by someone else is left alone and not started twice.
-                if (Process.GetProcessesByName(ConnectorUiName).Any())
+                if (UiProcesses.Get(ConnectorUiName).Any())
                 {
                     Logger.Write("Не удалось запустить Connector.UI, процесс уже запущен.");
                     Console.WriteLine("Не удалось запустить Connector.UI, процесс уже запущен.");
