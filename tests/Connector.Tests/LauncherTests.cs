@@ -7,16 +7,10 @@ using Xunit;
 
 namespace Connector.Tests
 {
-	[CollectionDefinition("Service lock", DisableParallelization = true)]
-	public class ServiceLockCollection
-	{
-	}
-
 	/// <summary>
 	/// Runs Launcher.exe with mono in a temporary installation; the service there is stopped
 	/// (an empty service.exe), so the state checks pass through the real ConnectorServiceInstaller.
 	/// </summary>
-	[Collection("Service lock")]
 	public class LauncherTests : IDisposable
 	{
 		private readonly string _root = Path.Combine(Path.GetTempPath(), "LauncherTests_" + Guid.NewGuid().ToString("N"));

@@ -25,16 +25,10 @@ using Document = Syletro.Eds.Api.Document;
 
 namespace Connector.Tests
 {
-	[CollectionDefinition("Modules 002-006", DisableParallelization = true)]
-	public class Modules002To006Collection
-	{
-	}
-
 	/// <summary>
 	/// Client modules 002-006 run by the Courier platform for the store's supplier and buyer, each test under a
 	/// connector login of its own, its input files in a temporary folder, its results on the server.
 	/// </summary>
-	[Collection("Modules 002-006")]
 	public class Modules002To006Tests
 	{
 		private const string SftpUser = "valroliatest", SftpPassword = "Vt-Pass-1";

@@ -29,17 +29,11 @@ using Document = Syletro.Eds.Api.Document;
 
 namespace Connector.Tests
 {
-	[CollectionDefinition("Modules 007-011", DisableParallelization = true)]
-	public class Modules007To011Collection
-	{
-	}
-
 	/// <summary>
 	/// Client modules 007-011 run by the Courier platform for the store's supplier and buyer, each test under a
 	/// connector login of its own (module settings beside the DLLs and event tables), its input files in a
 	/// temporary folder, its results on the server.
 	/// </summary>
-	[Collection("Modules 007-011")]
 	public class Modules007To011Tests : IDisposable
 	{
 		private readonly List<string> _written = new List<string>();

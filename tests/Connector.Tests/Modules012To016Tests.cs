@@ -22,16 +22,10 @@ using Document = Syletro.Eds.Api.Document;
 
 namespace Connector.Tests
 {
-	[CollectionDefinition("Modules 012-016", DisableParallelization = true)]
-	public class Modules012To016Collection
-	{
-	}
-
 	/// <summary>
 	/// J25-J29: the client modules run by the Courier factories for an account of the local store, each
 	/// account with its own connector login (settings, tables), subscribed to its company's events where a test needs them.
 	/// </summary>
-	[Collection("Modules 012-016")]
 	public class Modules012To016Tests
 	{
 		private static string Title(long id)

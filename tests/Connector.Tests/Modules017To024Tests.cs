@@ -20,16 +20,10 @@ using Document = Syletro.Eds.Api.Document;
 
 namespace Connector.Tests
 {
-	[CollectionDefinition("Modules 017-024", DisableParallelization = true)]
-	public class Modules017To024Collection
-	{
-	}
-
 	/// <summary>
 	/// J30-J34: the client modules run by the Courier factories for an account of the local store. The accounts
 	/// have their own connector logins (settings and tables); those that need events subscribe to their company's.
 	/// </summary>
-	[Collection("Modules 017-024")]
 	public class Modules017To024Tests
 	{
 		private readonly string _dir = Folder("m017");
