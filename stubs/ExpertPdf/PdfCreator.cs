@@ -148,7 +148,7 @@ namespace ExpertPdf.PdfCreator
                 $"<< /Type /Pages /Kids [{string.Join(" ", sheets.Select((s, i) => $"{5 + 2 * i} 0 R"))}] /Count {sheets.Count} >>",
                 "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /FirstChar 32 /LastChar 255 /Widths [" + AsciiWidths + " "
                     + string.Join(" ", Enumerable.Range(127, 129).Select(c => c == 168 || c >= 192 && c < 224 ? 667 : 556)) + "] /Encoding << /Type /Encoding /BaseEncoding /WinAnsiEncoding /Differences ["
-                    + "168 /afii10023 184 /afii10071 192 " + string.Join(" ", Enumerable.Range(0, 64).Select(i => "/afii" + ((i < 32 ? 10017 : 10033) + i + (i % 32 >= 6 ? 1 : 0)))) + "] >> >>",
+                    + "168 /afii10023 184 /afii10071 /afii61352 192 " + string.Join(" ", Enumerable.Range(0, 64).Select(i => "/afii" + ((i < 32 ? 10017 : 10033) + i + (i % 32 >= 6 ? 1 : 0)))) + "] >> >>",
                 $"<< /Author <{Hex(Encoding.BigEndianUnicode.GetPreamble().Concat(Encoding.BigEndianUnicode.GetBytes(DocumentInformation.Author ?? string.Empty)))}> /Producer (stand-in) >>"
             };
             foreach (var sheet in sheets)
@@ -194,9 +194,9 @@ namespace ExpertPdf.PdfCreator
             yield return line.ToString();
         }
 
-        /// <summary>A character's code in the font's encoding: ASCII as is, Cyrillic as in windows-1251.</summary>
+        /// <summary>A character's code in the font's encoding: ASCII as is, Cyrillic and № as in windows-1251.</summary>
         private static byte Code(char c) =>
-            c >= ' ' && c < 127 ? (byte)c : c >= 'А' && c <= 'я' ? (byte)(0xC0 + c - 'А') : c == 'Ё' ? (byte)0xA8 : c == 'ё' ? (byte)0xB8 : (byte)'?';
+            c >= ' ' && c < 127 ? (byte)c : c >= 'А' && c <= 'я' ? (byte)(0xC0 + c - 'А') : c == 'Ё' ? (byte)0xA8 : c == 'ё' ? (byte)0xB8 : c == '№' ? (byte)0xB9 : (byte)'?';
 
         private static string Hex(IEnumerable<byte> bytes) => string.Concat(bytes.Select(b => b.ToString("X2")));
     }

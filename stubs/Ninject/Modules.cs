@@ -39,8 +39,6 @@ namespace Ninject.Modules
 
         public void OnVerifyRequiredModules() { }
 
-        public IBindingToSyntax<T> Bind<T>() => Kernel.Bind<T>();
-
         public IBindingToSyntax<T> Rebind<T>() => Kernel.Rebind<T>();
     }
 }

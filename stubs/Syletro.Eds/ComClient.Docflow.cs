@@ -375,7 +375,7 @@ namespace Syletro.Eds.Api
                 DocumentEventType.SUBSCRIPTION_NEW_DOCUMENT, DocumentEventType.DocumentStateChanged
             };
             if (formal || card.RequestSign)
-                events.Add(DocumentEventType.AvailableForSigning);
+                events.AddRange(new[] { DocumentEventType.AvailableForSigning, DocumentEventType.SignRequest });
             Emit(st, receiver.Id, d.Id, null, events.ToArray());
 
             if (Invoiced(d.DocumentTypeCode))

@@ -381,7 +381,7 @@ namespace Syletro.Eds.Api
     public class UniversalDocumentAcceptInfo
     {
         public string DealSummary { get; set; }
-        public DateTime Date { get; set; }
+        public DateTime? Date { get; set; }
         public DocumentSignerInfo[] DocumentSigner { get; set; }
         public AcceptanceCode AcceptanceCode { get; set; }
     }

@@ -230,7 +230,7 @@ namespace Connector.Modules.PelroRo.Core
 			var info = new UniversalDocumentAcceptInfo
 			{
 				DealSummary = acceptXml.Comment,
-				Date = date ?? DateTime.Today,
+				Date = date,
 				DocumentSigner = new[] { signerInfo },
 			};
 			universalDocumentAcceptInfo = info;

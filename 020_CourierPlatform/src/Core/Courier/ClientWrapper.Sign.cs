@@ -106,7 +106,7 @@ namespace CourierPlatform.Core.Courier
                         PrimaryDocumentName = (string)sellerDocument.Attribute("НаимДокОпр"),
                         InvoiceNumber = (string)invoice?.Attribute(isUcd ? "НомерКСчФ" : "НомерСчФ") ?? document.Number,
                         InvoiceDate = document.Date,
-                        Acceptance = new UpdAcceptanceInfo { AcceptanceDescription = acceptInfo.DealSummary, AcceptanceDate = acceptInfo.Date }
+                        Acceptance = new UpdAcceptanceInfo { AcceptanceDescription = acceptInfo.DealSummary, AcceptanceDate = acceptInfo.Date ?? DateTime.Today }
                     },
                     Signers = (acceptInfo.DocumentSigner ?? new DocumentSignerInfo[0]).Select(ToUpdSigner).ToList()
                 };

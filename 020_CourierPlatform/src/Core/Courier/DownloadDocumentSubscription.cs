@@ -36,12 +36,10 @@ namespace CourierPlatform.Core.Courier
         private readonly ISubscriptionEventManager _subscriptionEventManager;
         /// <summary>
         /// Event types that can trigger a single-file download; unlike the archive set, it includes
-        /// ArchiveRegistering and leaves out Declined, Routing and DocflowStep. A new incoming
-        /// document (NewEdmDocument) triggers both forms.
+        /// ArchiveRegistering and leaves out Declined, Routing and DocflowStep.
         /// </summary>
         private static readonly HashSet<DocumentEventType> SingleEventTypes = new HashSet<DocumentEventType>
         {
-            DocumentEventType.NewEdmDocument,
             DocumentEventType.ArchiveRegistering,
             DocumentEventType.SignRequest,
             DocumentEventType.ReceiverCommunication,
@@ -57,7 +55,6 @@ namespace CourierPlatform.Core.Courier
         /// </summary>
         private static readonly HashSet<DocumentEventType> ArchiveEventTypes = new HashSet<DocumentEventType>
         {
-            DocumentEventType.NewEdmDocument,
             DocumentEventType.SignRequest,
             DocumentEventType.ReceiverCommunication,
             DocumentEventType.MarkRequest,
