@@ -137,9 +137,9 @@ namespace Connector.UI.Service
         {
             try
             {
-                using (Process.GetProcessById(processId))
+                using (var process = Process.GetProcessById(processId))
                 {
-                    return true;
+                    return !process.HasExited;
                 }
             }
             catch (Exception)
