@@ -125,6 +125,21 @@ namespace Connector.Tests
 						module.Process(CancellationToken.None);
 		}
 
+		/// <summary>
+		/// Types a new path into the first text box of the module's settings control, saves as the account dialog's
+		/// "Save" does, and checks that a settings file of the account beside the module's DLL holds that path.
+		/// </summary>
+		public static void EditAndSave(Account account, IUserModule module)
+		{
+			System.Windows.Forms.TextBox First(System.Windows.Forms.Control c) => c.Controls.OfType<System.Windows.Forms.TextBox>().FirstOrDefault()
+				?? c.Controls.Cast<System.Windows.Forms.Control>().Select(First).FirstOrDefault(x => x != null);
+			var value = Path.Combine(Root, "edited-" + Guid.NewGuid().ToString("N"));
+			First(module.UserControl).Text = value;
+			module.EventProcessed();
+			var folder = Path.Combine(Path.GetDirectoryName(module.GetType().Assembly.Location), "Courier", account.ConnectorLogin);
+			Assert.Contains(Directory.GetFiles(folder), f => File.ReadAllText(f).Contains(value));
+		}
+
 		private static IKernel Create()
 		{
 			var store = Path.Combine(Root, "store");

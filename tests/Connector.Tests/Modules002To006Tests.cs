@@ -198,20 +198,15 @@ namespace Connector.Tests
 		{
 			var account = Account(Buyer, "buyer-controls-m002");
 			var names = new[] { "Garrano", "Fennorex", "PelroRo", "Valrolia", "Valrolia.Deferred" };
-			var files = new[] { typeof(GarranoSettings), typeof(FennorexSettings), typeof(PelroRoSettings), typeof(ValroliaSettings), typeof(ValroliaDeferredSettings) }
-				.Select(t => Path.Combine(Path.GetDirectoryName(t.Assembly.Location), "Courier", account.ConnectorLogin, t == typeof(PelroRoSettings) ? "LMSettings.xml" : t.Name + ".xml")).ToList();
-			files.ForEach(File.Delete);
 			using (var wrapper = Kernel.Get<IClientWrapperFactory>().GetClientWrapper(account))
 				foreach (var module in Kernel.Get<IUserModulesFactory>().GetUserModules(account, wrapper).Where(m => names.Any(n => m.GetType().Namespace == "Connector.Modules." + n + ".Core")))
 					using (module)
 					{
 						Assert.True(module.HasOwnSettings);
-						Assert.NotEmpty(module.UserControl.Controls.Cast<System.Windows.Forms.Control>());
-						module.EventProcessed();
+						EditAndSave(account, module);
 						names = names.Where(n => module.GetType().Namespace != "Connector.Modules." + n + ".Core").ToArray();
 					}
 			Assert.Empty(names);
-			Assert.All(files, x => Assert.True(File.Exists(x), x));
 		}
 	}
 }

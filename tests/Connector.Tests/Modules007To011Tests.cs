@@ -195,21 +195,16 @@ namespace Connector.Tests
 		public void The_settings_controls_of_the_modules_show_and_save_their_settings()
 		{
 			var account = Account(Buyer, "buyer-controls");
-			var folders = new[] { typeof(NordavoSettings), typeof(IxnetorSettings), typeof(PrineToSettings), typeof(MirerelSettings), typeof(EvnolinSettings) }
-				.Select(t => Path.Combine(Path.GetDirectoryName(t.Assembly.Location), "Courier", account.ConnectorLogin)).ToList();
 			var names = new[] { "Nordavo", "Ixnetor", "PrineTo", "MirerelSubscription", "Evnolin" };
 			using (var wrapper = Kernel.Get<IClientWrapperFactory>().GetClientWrapper(account))
 				foreach (var module in Kernel.Get<IUserModulesFactory>().GetUserModules(account, wrapper).Where(m => names.Any(n => m.GetType().Namespace == "Connector.Modules." + n + ".Core")))
 					using (module)
 					{
 						Assert.True(module.HasOwnSettings);
-						Assert.NotEmpty(module.UserControl.Controls.Cast<System.Windows.Forms.Control>());
-						module.EventProcessed();
+						EditAndSave(account, module);
 						names = names.Where(n => !module.GetType().Namespace.Contains("." + n + ".")).ToArray();
 					}
-			_written.AddRange(folders.SelectMany(Directory.GetFiles).Distinct());
 			Assert.Empty(names);
-			Assert.Equal(5, _written.Count);
 		}
 
 		/// <summary>A plain SMTP server on 127.0.0.1 that keeps each message it is given.</summary>

@@ -162,11 +162,6 @@ namespace Connector.Tests
 		public void The_settings_controls_show_the_settings_and_save_them()
 		{
 			var buyer = Account(Buyer, "buyer_controls");
-			Settings(buyer, new DuckbillSettings { AperakFolder = _dir });
-			Settings(buyer, new CalmelorSettings { InDocumentFolder = _dir, InDocumentFileNameMask = "{id}_{1}" });
-			Settings(buyer, new SignBuyerTitleSettings { CardPath = _dir, MaxDayAllow = 3 });
-			Settings(buyer, new TalnerexSettings { DownLoadFilePath = _dir, TicketNameMask = "{id}_{0}" }, "HSettings.xml");
-			Settings(buyer, new Tele2Settings { TicketPath = _dir });
 			var types = new[] { typeof(DuckbillSettings), typeof(CalmelorSettings), typeof(SignBuyerTitleSettings), typeof(TalnerexSettings), typeof(Tele2Settings) };
 
 			using (var client = Kernel.Get<IClientWrapperFactory>().GetClientWrapper(buyer))
@@ -178,17 +173,9 @@ namespace Connector.Tests
 					using (module)
 					{
 						Assert.True(module.HasOwnSettings);
-						Assert.NotNull(module.UserControl);
-						module.EventProcessed();
+						EditAndSave(buyer, module);
 					}
 			}
-
-			var saved = types.Zip(new[] { "DuckbillSettings.xml", "CalmelorSettings.xml", "SignBuyerTitleSettings.xml", "HSettings.xml", "Tele2Settings.xml" },
-				(t, f) => File.ReadAllText(Path.Combine(Path.GetDirectoryName(t.Assembly.Location), "Courier", buyer.ConnectorLogin, f))).ToList();
-			Assert.All(saved, x => Assert.Contains(_dir, x));
-			Assert.Contains(saved, x => x.Contains("{id}_{1}"));
-			Assert.Contains(saved, x => x.Contains("{id}_{0}"));
-			Assert.Contains(saved, x => x.Contains("<MaxDayAllow>3</MaxDayAllow>"));
 		}
 	}
 }
