@@ -126,18 +126,29 @@ namespace Connector.Tests
 		}
 
 		/// <summary>
-		/// Types a new path into the first text box of the module's settings control, saves as the account dialog's
-		/// "Save" does, and checks that a settings file of the account beside the module's DLL holds that path.
+		/// For each of the account's modules from the assemblies of <paramref name="settingsTypes"/>: types a new path into
+		/// the first text box of its settings control, saves as the account dialog's "Save" does, and checks that a
+		/// settings file of the account beside the module's DLL holds that path.
 		/// </summary>
-		public static void EditAndSave(Account account, IUserModule module)
+		public static void EditAndSave(Account account, params Type[] settingsTypes)
 		{
 			System.Windows.Forms.TextBox First(System.Windows.Forms.Control c) => c.Controls.OfType<System.Windows.Forms.TextBox>().FirstOrDefault()
 				?? c.Controls.Cast<System.Windows.Forms.Control>().Select(First).FirstOrDefault(x => x != null);
-			var value = Path.Combine(Root, "edited-" + Guid.NewGuid().ToString("N"));
-			First(module.UserControl).Text = value;
-			module.EventProcessed();
-			var folder = Path.Combine(Path.GetDirectoryName(module.GetType().Assembly.Location), "Courier", account.ConnectorLogin);
-			Assert.Contains(Directory.GetFiles(folder), f => File.ReadAllText(f).Contains(value));
+			using (var wrapper = Kernel.Get<IClientWrapperFactory>().GetClientWrapper(account))
+			{
+				var modules = Kernel.Get<IUserModulesFactory>().GetUserModules(account, wrapper).Where(m => settingsTypes.Any(t => t.Assembly == m.GetType().Assembly)).ToList();
+				Assert.Equal(settingsTypes.Length, modules.Count);
+				foreach (var module in modules)
+					using (module)
+					{
+						Assert.True(module.HasOwnSettings);
+						var value = Path.Combine(Root, "edited-" + Guid.NewGuid().ToString("N"));
+						First(module.UserControl).Text = value;
+						module.EventProcessed();
+						var folder = Path.Combine(Path.GetDirectoryName(module.GetType().Assembly.Location), "Courier", account.ConnectorLogin);
+						Assert.Contains(Directory.GetFiles(folder), f => File.ReadAllText(f).Contains(value));
+					}
+			}
 		}
 
 		private static IKernel Create()

@@ -196,17 +196,7 @@ namespace Connector.Tests
 		[Fact]
 		public void The_settings_controls_of_the_modules_show_and_save_their_settings()
 		{
-			var account = Account(Buyer, "buyer-controls-m002");
-			var names = new[] { "Garrano", "Fennorex", "PelroRo", "Valrolia", "Valrolia.Deferred" };
-			using (var wrapper = Kernel.Get<IClientWrapperFactory>().GetClientWrapper(account))
-				foreach (var module in Kernel.Get<IUserModulesFactory>().GetUserModules(account, wrapper).Where(m => names.Any(n => m.GetType().Namespace == "Connector.Modules." + n + ".Core")))
-					using (module)
-					{
-						Assert.True(module.HasOwnSettings);
-						EditAndSave(account, module);
-						names = names.Where(n => module.GetType().Namespace != "Connector.Modules." + n + ".Core").ToArray();
-					}
-			Assert.Empty(names);
+			EditAndSave(Account(Buyer, "buyer-controls-m002"), typeof(GarranoSettings), typeof(FennorexSettings), typeof(PelroRoSettings), typeof(ValroliaSettings), typeof(ValroliaDeferredSettings));
 		}
 	}
 }

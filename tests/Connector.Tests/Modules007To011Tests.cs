@@ -194,17 +194,7 @@ namespace Connector.Tests
 		[Fact]
 		public void The_settings_controls_of_the_modules_show_and_save_their_settings()
 		{
-			var account = Account(Buyer, "buyer-controls");
-			var names = new[] { "Nordavo", "Ixnetor", "PrineTo", "MirerelSubscription", "Evnolin" };
-			using (var wrapper = Kernel.Get<IClientWrapperFactory>().GetClientWrapper(account))
-				foreach (var module in Kernel.Get<IUserModulesFactory>().GetUserModules(account, wrapper).Where(m => names.Any(n => m.GetType().Namespace == "Connector.Modules." + n + ".Core")))
-					using (module)
-					{
-						Assert.True(module.HasOwnSettings);
-						EditAndSave(account, module);
-						names = names.Where(n => !module.GetType().Namespace.Contains("." + n + ".")).ToArray();
-					}
-			Assert.Empty(names);
+			EditAndSave(Account(Buyer, "buyer-controls"), typeof(NordavoSettings), typeof(IxnetorSettings), typeof(PrineToSettings), typeof(MirerelSettings), typeof(EvnolinSettings));
 		}
 
 		/// <summary>A plain SMTP server on 127.0.0.1 that keeps each message it is given.</summary>

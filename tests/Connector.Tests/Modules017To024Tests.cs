@@ -161,21 +161,7 @@ namespace Connector.Tests
 		[Fact]
 		public void The_settings_controls_show_the_settings_and_save_them()
 		{
-			var buyer = Account(Buyer, "buyer_controls");
-			var types = new[] { typeof(DuckbillSettings), typeof(CalmelorSettings), typeof(SignBuyerTitleSettings), typeof(TalnerexSettings), typeof(Tele2Settings) };
-
-			using (var client = Kernel.Get<IClientWrapperFactory>().GetClientWrapper(buyer))
-			{
-				var modules = Kernel.Get<IUserModulesFactory>().GetUserModules(buyer, client)
-					.Where(x => types.Any(t => t.Assembly == x.GetType().Assembly)).ToList();
-				Assert.Equal(5, modules.Count);
-				foreach (var module in modules)
-					using (module)
-					{
-						Assert.True(module.HasOwnSettings);
-						EditAndSave(buyer, module);
-					}
-			}
+			EditAndSave(Account(Buyer, "buyer_controls"), typeof(DuckbillSettings), typeof(CalmelorSettings), typeof(SignBuyerTitleSettings), typeof(TalnerexSettings), typeof(Tele2Settings));
 		}
 	}
 }
