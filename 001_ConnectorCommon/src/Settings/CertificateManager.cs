@@ -21,7 +21,7 @@ namespace Connector.Common.Settings
             userStore.Close();
 
             var machineStore = new X509Store(StoreName.My, StoreLocation.LocalMachine);
-            machineStore.Open(OpenFlags.ReadWrite | OpenFlags.OpenExistingOnly);
+            machineStore.Open(OpenFlags.ReadOnly | OpenFlags.OpenExistingOnly);
             var collection2 = machineStore.Certificates;
             machineStore.Close();
 
