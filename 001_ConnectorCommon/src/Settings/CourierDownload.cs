@@ -128,7 +128,7 @@ namespace Connector.Common.Settings
                 // The value is stored before it is checked, so an invalid path is kept and only
                 // the folder creation is skipped.
                 _ticketPath = value;
-                if (_ticketPath.IndexOfAny(System.IO.Path.GetInvalidPathChars()) != -1)
+                if (_ticketPath != null && _ticketPath.IndexOfAny(System.IO.Path.GetInvalidPathChars()) != -1)
                 {
                     return;
                 }
