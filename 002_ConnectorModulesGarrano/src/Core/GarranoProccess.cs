@@ -24,7 +24,7 @@ namespace Connector.Modules.Garrano.Core
     /// </summary>
     public sealed class GarranoProccess : IGarranoModule
     {
-        private static string _settingsFilePath;
+        private string _settingsFilePath;
         /// <summary>
         /// Static, so it is shared by all instances. While it is true, another Process call returns
         /// at once.
@@ -53,8 +53,8 @@ namespace Connector.Modules.Garrano.Core
 
         /// <summary>
         /// Substrings matched against exception messages. A match means the file is left in place
-        /// for the next run instead of being moved to ProcessingError. RejectDocument also counts a
-        /// match as success.
+        /// for the next run instead of being moved to ProcessingError. RejectDocument passes a
+        /// match on to its caller.
         /// </summary>
         private static readonly HashSet<string> ExpectedExceptions = new HashSet<string>
         {
@@ -386,8 +386,8 @@ namespace Connector.Modules.Garrano.Core
         }
 
         /// <summary>
-        /// Expected error messages count as success, so the file is deleted as if the reject went
-        /// through.
+        /// Expected error messages are passed on to the caller, so the file is kept for another
+        /// attempt.
         /// </summary>
         private bool RejectDocument(long documentId, string comment)
         {
@@ -401,12 +401,12 @@ namespace Connector.Modules.Garrano.Core
             }
             catch (Exception ex)
             {
+                Logger.Write($"Ошибка отклонения документа с id [{documentId}].", ex);
+
                 if (ExpectedExceptions.Any(x => ex.Message.Contains(x)))
                 {
-                    result = true;
+                    throw;
                 }
-
-                Logger.Write($"Ошибка отклонения документа с id [{documentId}].", ex);
             }
 
             return result;
