@@ -198,7 +198,7 @@ namespace Connector.Modules.Fennorex.Core.DownloadDocument
             try
             {
                 // {0} and {Login} both give the connector login. A null ReceiverName or SenderName
-                // throws inside the regex replace; the error is logged and rethrown.
+                // is replaced with an empty string.
                 return mask?.Replace("{0}", connectorLogin)
                     .Replace("{Login}", connectorLogin)
                     .Replace("{1}", docinfo.DateCreated.ToString("yyyy"))
@@ -207,9 +207,9 @@ namespace Connector.Modules.Fennorex.Core.DownloadDocument
                     .Replace("{4}", ToPathSegment(docinfo.ReceiverInn))
                     .Replace("{5}", docinfo.Date.Month.ToString())
                     .Replace("{ReceiverINN}", ToPathSegment(docinfo.ReceiverInn))
-                    .Replace("{ReceiverName}", ToPathSegment(Helper.IllegalFilenameCharsRegex.Replace(docinfo.ReceiverName, "_")))
+                    .Replace("{ReceiverName}", ToPathSegment(Helper.IllegalFilenameCharsRegex.Replace(docinfo.ReceiverName ?? string.Empty, "_")))
                     .Replace("{SenderINN}", ToPathSegment(docinfo.SenderInn))
-                    .Replace("{SenderName}", ToPathSegment(Helper.IllegalFilenameCharsRegex.Replace(docinfo.SenderName, "_")))
+                    .Replace("{SenderName}", ToPathSegment(Helper.IllegalFilenameCharsRegex.Replace(docinfo.SenderName ?? string.Empty, "_")))
                     .Replace("{FormType}", ToPathSegment(docinfo.FormTypeStr))
                     .Replace("{TypeCode}", ToPathSegment(docinfo.DocumentTypeCode))
                     .Replace("{id}", docinfo.Id.ToString())
