@@ -58,10 +58,10 @@ namespace Connector.Modules.Fennorex.Core
         };
 
         /// <summary>
-        /// Static, so every instance shares the path last computed by LoadSettings; EventProcessed
-        /// saves to whatever account loaded last.
+        /// Per instance, so EventProcessed saves to the path computed by this account's
+        /// LoadSettings.
         /// </summary>
-        private static string _settingsFilePath;
+        private string _settingsFilePath;
 
         private const string FormatCodeUcd736 = "1115133";
         private const string FolderProcessed = "Processed";
@@ -473,9 +473,9 @@ namespace Connector.Modules.Fennorex.Core
             }
             catch (Exception ex)
             {
-                // An exception here is logged but returns the result built up so far, which may
-                // still be true.
+                // An exception here is logged and counts as a failed signing.
                 Logger.Write($"Ошибка подписания квитанций для документа id [{documentId}].", ex);
+                result = false;
             }
 
             return result;
