@@ -39,7 +39,7 @@ namespace Connector.Modules.Fennorex
 
         public void OnUnload(IKernel kernel)
         {
-            kernel.Unload(Name);
+            kernel.Unbind<IFennorexModule>();
         }
 
         public void OnVerifyRequiredModules()

@@ -126,6 +126,7 @@ namespace Ninject.Syntax
     {
         IBindingToSyntax<T> Bind<T>();
         IBindingToSyntax<T> Rebind<T>();
+        void Unbind<T>();
     }
 
     public interface IBindingToSyntax<T>

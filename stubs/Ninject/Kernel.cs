@@ -45,7 +45,6 @@ namespace Ninject
     {
         private readonly Multimap<Type, IBinding> bindings = new Multimap<Type, IBinding>();
         private readonly Dictionary<string, INinjectModule> modules = new Dictionary<string, INinjectModule>();
-        private readonly HashSet<string> unloading = new HashSet<string>();
 
         protected KernelBase()
         {
@@ -65,6 +64,8 @@ namespace Ninject
             bindings.RemoveAll(typeof(T));
             return Bind<T>();
         }
+
+        public void Unbind<T>() => bindings.RemoveAll(typeof(T));
 
         public void Load(params string[] filePatterns)
         {
@@ -128,17 +129,10 @@ namespace Ninject
         {
             INinjectModule module;
             lock (modules)
-            {
                 if (!modules.TryGetValue(name, out module))
-                {
-                    if (unloading.Contains(name)) return;
                     throw new NotSupportedException($"No module named \"{name}\" is loaded.");
-                }
-                modules.Remove(name);
-                unloading.Add(name);
-            }
-            try { module.OnUnload(this); }
-            finally { lock (modules) unloading.Remove(name); }
+            module.OnUnload(this);
+            lock (modules) modules.Remove(name);
         }
 
         public object Resolve(Type service, string name, IEnumerable<IParameter> parameters)
