@@ -149,8 +149,8 @@ namespace Connector.Modules.PelroRo.Core
 				return;
 			}
 
-			_taskResult = true;
 			cancellationToken.ThrowIfCancellationRequested();
+			_taskResult = true;
 			try
 			{
 				// Settings are reread on every run, so changes saved from the settings control
