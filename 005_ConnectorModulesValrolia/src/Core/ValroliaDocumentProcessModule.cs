@@ -152,9 +152,13 @@ namespace Connector.Modules.Valrolia.Core
                 // them, until the age check moves them aside.
                 if (login.Equals(myLogin, StringComparison.OrdinalIgnoreCase))
                 {
-                    // Convert.ToInt64 throws before the try block on a bad or empty E0062, which
-                    // ends the whole run through the catch in Process.
-                    var docId = Convert.ToInt64(aperak.UNH.E0062);
+                    // A bad or empty E0062 moves the file aside instead of ending the whole run.
+                    long docId;
+                    if (!long.TryParse(aperak.UNH?.E0062, out docId))
+                    {
+                        MoveFileUnderProcessingError(filename, $"Аперак содержит некорректный идентификатор документа (E0062).");
+                        continue;
+                    }
                     try
                     {
                         var operationDone = false;
