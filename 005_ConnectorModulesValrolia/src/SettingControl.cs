@@ -70,9 +70,8 @@ namespace Connector.Modules.Valrolia
 
         private void CheckFTP_Click(object sender, EventArgs e)
         {
-            // Uses the values held in _setting, meaning those from Init or the last GetSettings
-            // call. Text typed since then is not used.
-            FtpCheckResult.Text = FtpWeb.CheckFtpConnection(_setting);
+            // Uses the values currently entered in the form, which GetSettings writes into _setting.
+            FtpCheckResult.Text = FtpWeb.CheckFtpConnection(GetSettings());
         }
 
         private void btnSelectRejectFolder_Click(object sender, EventArgs e)
