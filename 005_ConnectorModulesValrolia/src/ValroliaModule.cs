@@ -35,8 +35,8 @@ namespace Connector.Modules.Valrolia
         /// </summary>
         public string Name
         {
-            // Ninject keys the module by this text, and OnUnload passes it back to unload, so
-            // changing the wording changes the registered name.
+            // Ninject keys the module by this text, so changing the wording changes the
+            // registered name.
             get { return $"Модуль обработки документов для {CompanyName}"; }
         }
 
@@ -61,7 +61,7 @@ namespace Connector.Modules.Valrolia
         /// <param name="kernel"></param>
         public void OnUnload(IKernel kernel)
         {
-            kernel.Unload(Name);
+            kernel.Unbind<IValroliaModule>();
         }
 
         public void OnVerifyRequiredModules()
