@@ -30,7 +30,7 @@ namespace Connector.Modules.Valrolia.Deferred
 
         public void OnUnload(IKernel kernel)
         {
-            kernel.Unload(Name);
+            kernel.Unbind<IValroliaDeferredModule>();
         }
 
         public void OnVerifyRequiredModules()
