@@ -50,7 +50,7 @@ namespace Connector.Modules.Ixnetor.Core
     public sealed class IxnetorProcess : IIxnetorModule, IAdditionalModule, IUserModule, IDisposable
     {
         private static IxnetorSettings _setting;
-        private static string _settingPath;
+        private string _settingPath;
         /// <summary>
         /// A static flag shared by all instances keeps overlapping Process calls from running. It
         /// is not thread-safe: two calls that enter at the same moment can both get past the check.
@@ -167,7 +167,7 @@ namespace Connector.Modules.Ixnetor.Core
 
                 // Known server error codes count as handled. The caller then deletes the file
                 // rather than retrying it.
-                if (ExpectedException.Any(x => e.Message.Contains(x)))
+                if (!e.Message.Contains("Ошибка соединения:") && ExpectedException.Any(x => e.Message.Contains(x)))
                 {
                     return true;
                 }
@@ -395,7 +395,7 @@ namespace Connector.Modules.Ixnetor.Core
 
         /// <summary>
         /// Matched as substrings of the exception message. A hit means the file is not moved aside
-        /// in ProcessAperaks, and in AcceptDocument it counts as success.
+        /// in ProcessAperaks, and in AcceptDocument a server error code counts as success.
         /// </summary>
         private static readonly HashSet<string> ExpectedException = new HashSet<string>
         {
