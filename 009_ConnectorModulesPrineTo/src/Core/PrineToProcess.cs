@@ -117,9 +117,9 @@ namespace Connector.Modules.PrineTo.Core
             {
                 return;
             }
-            _taskResult = true;
-
             cancellationToken.ThrowIfCancellationRequested();
+
+            _taskResult = true;
 
             try
             {
@@ -230,7 +230,7 @@ namespace Connector.Modules.PrineTo.Core
                 Logger.Write($"Ошибка принятия документа с id [{document.Id}].", ex);
                 // Expected error codes are matched by substring of the message, so a message that
                 // merely mentions a code also counts as handled.
-                var exist = ExpectedExceptions.Any(x => ex.Message.Contains(x));
+                var exist = ExpectedExceptions.Any(x => x != "Ошибка соединения:" && ex.Message.Contains(x));
                 if (exist)
                 {
                     return true;
