@@ -33,7 +33,7 @@ namespace Connector.Modules.MirerelSubscription.Core
         /// </summary>
         private IClientWrapper _clientWrapper;
 
-        private static string _settingPath;
+        private string _settingPath;
 
         private SettingControl _settingControl;
 
