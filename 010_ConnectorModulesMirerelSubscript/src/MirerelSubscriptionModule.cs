@@ -55,8 +55,8 @@ namespace Connector.Modules.MirerelSubscription
         /// </summary>
         public void OnUnload(IKernel kernel)
         {
-            // Unloads by Name, so the module name must stay unique among loaded modules.
-            kernel.Unload(Name);
+            // Removes the binding that OnLoad registered.
+            kernel.Unbind<IMirerelSubscriptionModule>();
         }
 
         /// <summary>
