@@ -68,7 +68,7 @@ namespace Connector.Modules.Evnolin.Core
         /// <summary>
         /// Путь к файлу настроек.
         /// </summary>
-        private static string _settingsFilePath;
+        private string _settingsFilePath;
         /// <summary>
         /// Контрол.
         /// </summary>
