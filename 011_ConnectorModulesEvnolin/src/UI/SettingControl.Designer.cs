@@ -114,7 +114,7 @@ namespace Connector.Modules.Evnolin.UI
         /// </summary>
         private void ComboBoxUpdSignerStatusDrawItem(object sender, DrawItemEventArgs e)
         {
-            string text = comboBoxUpdSignerStatus.GetItemText(comboBoxUpdSignerStatus.Items[e.Index]);
+            string text = e.Index >= 0 ? comboBoxUpdSignerStatus.GetItemText(comboBoxUpdSignerStatus.Items[e.Index]) : string.Empty;
             e.DrawBackground();
             using (SolidBrush brush = new SolidBrush(e.ForeColor))
             {
