@@ -22,7 +22,7 @@ namespace Connector.Modules.MirerelUpload
         /// </summary>
         private static int _mirerelUploadTaskResult;
         private IClientWrapper _clientWrapper;
-        private static string _settingpath;
+        private string _settingpath;
         private MirerelUploadSettings _setting;
         private SettingControl _settingControl;
 
@@ -112,7 +112,7 @@ namespace Connector.Modules.MirerelUpload
                                 continue;
                             }
                             // если КПП нет(физ лица)
-                            if (list.Count == 3 & (list[2]) == string.Empty) 
+                            if (list.Count == 3 && (list[2]) == string.Empty) 
                             {
                                 if (list[1].Length != 12)
                                 {
@@ -174,6 +174,8 @@ namespace Connector.Modules.MirerelUpload
                 catch (Exception exp)
                 {
                     MirerelUploadLogger.Logger.Error("Ошибка удаления файла " + filePath + ", " + exp.StackTrace, default(ExchangePlatform));
+                    if (fileContent == null)
+                        return;
                 }
             }
 
@@ -318,7 +320,7 @@ namespace Connector.Modules.MirerelUpload
         {
             // Each connector login gets its own file at <assembly
             // folder>\Courier\<ConnectorLogin>\MirerelUploadSettings.xml. The path is kept in a
-            // static field for the save methods.
+            // field for the save methods.
             _settingpath = System.IO.Path.Combine(System.IO.Path.Combine(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "Courier"), _clientWrapper.AccountConfigurations.ConnectorLogin), "MirerelUploadSettings.xml");
             if (!File.Exists(_settingpath))
             {
