@@ -27,7 +27,7 @@ namespace Connector.Modules.PririVia
             kernel.Rebind<IPririVia>().To<PririViaProcessModule>();
         }
 
-        public void OnUnload(IKernel kernel) => kernel.Unload(Name);
+        public void OnUnload(IKernel kernel) => kernel.Unbind<IPririVia>();
 
         public void OnVerifyRequiredModules() { }
     }
