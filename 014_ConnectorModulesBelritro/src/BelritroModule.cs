@@ -41,7 +41,7 @@ namespace Connector.Modules.Belritro
         /// </summary>
         public void OnUnload(IKernel kernel)
         {
-            kernel.Unload(Name);
+            kernel.Unbind<IBelritroModule>();
         }
 
         /// <summary>
