@@ -122,7 +122,7 @@ namespace Connector.Modules.Belritro.Core.Upload
 
                 // When parsing fails, element keeps its default enum value and the switch still
                 // runs with that value.
-                if (!Enum.TryParse(regMaskItem.Groups[1].Value, out NotStructMask element))
+                if (!Enum.TryParse(regMaskItem.Groups[1].Value, true, out NotStructMask element))
                 {
                     _logger.Write("Не удалось получить маску файла [" + path + "], элемент маски [" +
                                   regMaskItem.Groups[1].Value + "]");
