@@ -41,7 +41,7 @@ namespace Connector.Modules.Telvovik
         /// <inheritdoc />
         public void OnUnload(IKernel kernel)
         {
-            kernel.Unload(Name);
+            kernel.Unbind<ITelvovikModule>();
         }
 
         /// <inheritdoc />
