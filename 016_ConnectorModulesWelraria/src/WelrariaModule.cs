@@ -24,7 +24,7 @@ namespace Connector.Modules.Welraria
 
         public void OnUnload(IKernel kernel)
         {
-            kernel.Unload(Name);
+            kernel.Unbind<IWelrariaModule>();
         }
 
         public void OnVerifyRequiredModules()
