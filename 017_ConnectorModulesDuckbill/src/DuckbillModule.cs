@@ -47,8 +47,8 @@ namespace Connector.Modules.Duckbill
         /// <param name="kernel">Интерфейс реализующий внедрение зависимостей.</param>
         public void OnUnload(IKernel kernel)
         {
-            // Unloads by Name, so the module is found only while Name stays the same string.
-            kernel.Unload(Name);
+            // Removes the binding added in OnLoad; the kernel itself removes the module by Name.
+            kernel.Unbind<IDuckbillModule>();
         }
 
         /// <summary>
