@@ -74,6 +74,7 @@ namespace Connector.Modules.Calmelor.Core
 		/// so an exception never leaves it set.
 		/// </summary>
 		private bool _taskResult;
+		private readonly HashSet<long> _failedDocumentEvents = new HashSet<long>();
 
 		public CalmelorProcess(ISqliteDatabase database)
 		{
@@ -258,6 +259,7 @@ namespace Connector.Modules.Calmelor.Core
 				}
 				catch (Exception e)
 				{
+					_failedDocumentEvents.Add(documentEvent.Id);
 					Logger.Write(
 						$"Произошла ошибка загрузки документа [{documentEvent.DocumentId}] из СФЕРА Курьер.",
 						e);
@@ -276,6 +278,8 @@ namespace Connector.Modules.Calmelor.Core
 			foreach (var documentEvent in documentEvents)
 			{
 				cancellationToken.ThrowIfCancellationRequested();
+				// An event whose document failed to save stays open, so the document is tried again.
+				if (_failedDocumentEvents.Contains(documentEvent.Id)) continue;
 				// Events without a receipt, or whose receipt cannot be fetched, are closed at once
 				// because there is nothing to save.
 				if (!documentEvent.TicketId.HasValue)
@@ -492,8 +496,9 @@ namespace Connector.Modules.Calmelor.Core
 			}
 			catch (Exception e)
 			{
-				// Errors are logged and swallowed, so the caller still marks the event processed.
+				// Errors are logged and rethrown, so the caller leaves the event unprocessed.
 				Logger.Write("При скачивании документа возникла ошибка", e);
+				throw;
 			}
 		}
 
