@@ -54,8 +54,8 @@ namespace Connector.Modules.SignBuyerTitleModule
         /// </summary>
         public void OnUnload(IKernel kernel)
         {
-            // Unloads by Name, so this string must match the name the module was loaded under.
-            kernel.Unload(Name);
+            // Removes the binding added in OnLoad.
+            kernel.Unbind<ISignBuyerTitleModule>();
         }
 
         /// <summary>
