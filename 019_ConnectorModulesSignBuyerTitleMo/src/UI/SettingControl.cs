@@ -66,8 +66,8 @@ namespace Connector.Modules.SignBuyerTitleModule.UI
             this.textBoxFolderCardPath.Text = _setting.CardPath;
             this.textBoxFolderTitlePath.Text = _setting.TitlePath;
             // NumericUpDown throws ArgumentOutOfRangeException when the value is outside
-            // Minimum..Maximum. A stored 0 fails here.
-            this.numericUpDownAllowDays.Value = Convert.ToDecimal(_setting.MaxDayAllow);
+            // Minimum..Maximum, so a stored 0 is raised to Minimum here.
+            this.numericUpDownAllowDays.Value = Math.Max(this.numericUpDownAllowDays.Minimum, Convert.ToDecimal(_setting.MaxDayAllow));
         }
 
         private void SelectFolderCardPathClick(object sender, EventArgs e)
