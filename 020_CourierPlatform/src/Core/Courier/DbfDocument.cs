@@ -66,11 +66,11 @@ namespace CourierPlatform.Core.Courier
                     string name = header[j].Name;
 
                     //Если колонка содержит тип даты, то привести его к формату ГГГГ.ММ.ДД
-                    if (header[j].ColumnType == DbfColumn.DbfColumnType.Date)
+                    if (header[j].ColumnType == DbfColumn.DbfColumnType.Date && s.Length >= 8)
                     {
                         string s1 = s;
                         // The DBF date "20240131" becomes "2024.01.31"; a value shorter than 8
-                        // characters, such as a blank date, throws here.
+                        // characters, such as a blank date, is kept as is.
                         s = s1.Substring(0, 4) + "." + s1.Substring(4, 2) + "." + s1.Substring(6, 2);
                     }
 
