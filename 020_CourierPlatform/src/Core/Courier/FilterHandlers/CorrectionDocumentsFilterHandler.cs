@@ -81,9 +81,10 @@ namespace CourierPlatform.Core.Courier.FilterHandlers
             }
             catch (Exception ex)
             {
-                // The message says processing will continue, but res stays false, so the check
-                // returns false after an exception.
+                // The message says processing will continue, so the check returns true after an
+                // exception.
                 Logger.Error($"Произошла ошибка проверки документа с идентификатором {document.Id} в соответствии с фильтром по документам, имеющим исправления. Обработка будет произведена.", ex);
+                res = true;
             }
 
             return res;
