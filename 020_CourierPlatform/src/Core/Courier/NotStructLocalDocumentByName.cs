@@ -171,7 +171,9 @@ namespace CourierPlatform.Core.Courier
                             break;
                         case NotStructMask.ContractDate:
                             date.Contract = date.Contract ?? new DocumentRef();
-                            date.Contract.Date = DateTime.Parse(value);
+                            date.Contract.Date = DateTime.TryParseExact(value, formatDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var contractDate)
+                                ? contractDate
+                                : DateTime.Parse(value);
                             break;
                         case NotStructMask.Relation:
                             if (Enum.TryParse(value, out RelationType rType))
