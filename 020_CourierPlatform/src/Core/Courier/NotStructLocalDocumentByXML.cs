@@ -55,7 +55,10 @@ namespace CourierPlatform.Core.Courier
                     {
                         var attachment = ReadAttachment(Path.Combine(Path.GetDirectoryName(CardFilename), attachmentFilename));
                         if (attachment != null)
-                            Attachments.Add(attachment);
+                        {
+                            if (attachment.Filename != null)
+                                Attachments.Add(attachment);
+                        }
                         else
                         {
                             Logger.Write("Приложение " + attachmentFilename + " к документу " +
@@ -231,7 +234,7 @@ namespace CourierPlatform.Core.Courier
             try
             {
                 // A file over the limit is not an error: an empty FileContent is returned and
-                // added, so only read failures return null.
+                // skipped by the caller, so only read failures return null.
                 if (new FileInfo(filename).Length <= MaxAttachmentSize)
                 {
                     result = new FileContent
