@@ -158,6 +158,7 @@ namespace CourierPlatform.Core.Courier
                                             _database.DeleteDocumentWithTrackingStatus(dbDocument.Id);
                                             Logger.Write(
                                                 $"Документ [{dbDocument.FullFileName}] с id [{dbDocument.Id}], удалён. Слежение за статусами для документа прекращено.");
+                                            continue;
                                         }
 
                                         // The events and the card are fetched from the service
