@@ -191,7 +191,7 @@ namespace CourierPlatform.Core.Courier
                     XmlAttribute attributeName;
                     // A 10-digit INN is taken as a legal entity, which gets ИННЮЛ and Должн. Any
                     // other length gets an ФЛ element for 1115125 or an ИП element for the other
-                    // formats. Both carry only ФИО.
+                    // formats. Both carry ИННФЛ and ФИО.
                     if (inn.Length == 10)
                     {
                         elementUpdFns = Xdoc.CreateElement("ЮЛ");
@@ -205,6 +205,12 @@ namespace CourierPlatform.Core.Courier
                     else
                     {
                         elementUpdFns = Xdoc.CreateElement(Knd == "1115125" ? "ФЛ" : "ИП");
+                        if (!String.IsNullOrEmpty(inn))
+                        {
+                            attributeName = Xdoc.CreateAttribute("ИННФЛ");
+                            attributeName.InnerText = inn;
+                            elementUpdFns.Attributes.Append(attributeName);
+                        }
                     }
                     XmlElement elementFio = Xdoc.CreateElement("ФИО");
                     attributeName = Xdoc.CreateAttribute("Фамилия");
@@ -520,6 +526,8 @@ namespace CourierPlatform.Core.Courier
                 {
                     CorrectCertificateData(_clientWrapper.Inn);
                 }
+                if (!_correctCard)
+                    throw new Exception("Ошибка при формировании карточки документа");
                 // Saved to the source file first and then to memory, so the file on disk matches
                 // the content that is uploaded.
                 Xdoc.Save(FullFileName);
@@ -546,13 +554,13 @@ namespace CourierPlatform.Core.Courier
         }
 
         /// <summary>
-        /// Drops СвТД children of the first СведТов that have fewer than two attributes, or an
+        /// Drops СвТД children of every СведТов that have fewer than two attributes, or an
         /// empty КодПроисх or НомерТД. The children are copied to a list first because removing
         /// them while walking the live ChildNodes would skip items.
         /// </summary>
         internal void CorrectKodTd()
         {
-            XmlNode node = Xdoc.SelectSingleNode("//ТаблСчФакт/СведТов");
+            foreach (XmlNode node in Xdoc.SelectNodes("//ТаблСчФакт/СведТов")?.Cast<XmlNode>() ?? Enumerable.Empty<XmlNode>())
             if (node != null)
             {
                 foreach (XmlNode el in node.ChildNodes.Cast<XmlNode>().ToList())
