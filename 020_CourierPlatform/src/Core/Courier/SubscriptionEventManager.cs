@@ -73,6 +73,8 @@ namespace CourierPlatform.Core.Courier
             {
                 return;
             }
+            lock (SubscriptionEvents)
+            {
             var subscribedEvent = SubscriptionEvents
                 .Where(x => x.EventId == eventId && x.ConnectorLogin == connectorLogin)
                 .ToList();
@@ -113,6 +115,7 @@ namespace CourierPlatform.Core.Courier
                     };
                     SubscriptionEvents.Add(notProcessedEvent);
                 }
+            }
             }
         }
     }
