@@ -266,9 +266,9 @@ namespace CourierPlatform.Core.Courier
             {
                 var dirs = new List<string>();
                 dirs.Add(curPath);
-                // Subfolders are taken from the XML card folder, not from the current DBF path;
+                // Subfolders are taken from the current DBF path;
                 // names containing "Sent" are excluded, which also covers "ErrorSent".
-                dirs.AddRange(Directory.GetDirectories(Cfg.NotStructByXmlCard.Path, "*")
+                dirs.AddRange(Directory.GetDirectories(curPath, "*")
                     .Where(s => s.IndexOf("ErrorSent", StringComparison.Ordinal) == -1 &&
                                 s.IndexOf("Sent", StringComparison.Ordinal) == -1));
 
@@ -608,13 +608,19 @@ namespace CourierPlatform.Core.Courier
             {
                 Logger.Write($"Ошибка отправки структурированного документа {e.Message}.", e);
                 // An XML error is final: the document is finished with the error right away. Other
-                // exceptions fall through to the common completion check below.
+                // exceptions leave the document in place, so it is retried on a later pass.
                 if (e is XmlException xmlException)
                 {
                     doc.SendError = "XML. " + xmlException.Message;
                     doc.ProcessingIsComplete(_factoringWrapper);
                     return;
                 }
+                return;
+            }
+
+            if (doc.DocumentCard == null)
+            {
+                return;
             }
 
             if ((doc.SendError != null && doc.SendError.Contains("ER")) || doc.SendError == null)
