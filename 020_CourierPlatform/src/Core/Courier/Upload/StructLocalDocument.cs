@@ -619,6 +619,11 @@ namespace CourierPlatform.Core.Courier.Upload
                 if (_baseUploadStruct.AutoInputDataOfSigner)
                     ChangeSignerChildNodesByCertificateData(_clientWrapper.AccountConfigurations.Inn);
 
+                if (!_correctCard)
+                {
+                    throw new Exception("Ошибка при формировании карточки документа");
+                }
+
                 // The corrected XML overwrites the source file before upload, so a retry reads the
                 // already corrected version.
                 Xdoc.Save(FullFileName);
@@ -634,8 +639,8 @@ namespace CourierPlatform.Core.Courier.Upload
                 fileContent.Content = File.ReadAllBytes(FullFileName);
             }
 
-            // _correctCard turns false when a company lookup failed without an "ER-" error; this
-            // check comes after the file has already been saved.
+            // _correctCard turns false when a company lookup failed without an "ER-" error; a
+            // corrected file is checked before it is saved.
             if (!_correctCard)
             {
                 throw new Exception("Ошибка при формировании карточки документа");
