@@ -93,6 +93,8 @@ namespace CourierPlatform.Core.Courier
                 Directory.Delete(directoryPath, true);
             }
 
+            try
+            {
             Directory.CreateDirectory(directoryPath);
             using (ZipFile zip = ZipFile.Read(zipFileName))
             {
@@ -115,8 +117,6 @@ namespace CourierPlatform.Core.Courier
                 }
             }
 
-            try
-            {
                 var files = Directory.GetFiles(directoryPath, "*.xml");
                 var dcs = new List<StructLocalDocument>();
                 foreach (var file in files)
@@ -225,9 +225,8 @@ namespace CourierPlatform.Core.Courier
                 {
                     _errorZipFile = Path.Combine(Path.GetDirectoryName(zipFileName) ?? throw new InvalidOperationException(), "ErrorSent",
                         Path.GetFileName(zipFileName));
-                    // The archive is moved only when a file with the same name is already in
-                    // ErrorSent; otherwise it stays in place and is moved later in InZipFile.
-                    if (File.Exists(_errorZipFile))
+                    // The archive is moved to ErrorSent when it is still in its original place.
+                    if (File.Exists(zipFileName))
                     {
                         _errorZipFile = Helper.ExternMove(zipFileName, _errorZipFile);
                     }
@@ -246,14 +245,17 @@ namespace CourierPlatform.Core.Courier
                     {
                         if (exception != null)
                         {
-                            var response = Path.Combine(Path.GetDirectoryName(filename) ?? throw new InvalidOperationException(),
-                                               Path.GetFileNameWithoutExtension(filename)) +
+                            var response = Path.Combine(Path.GetDirectoryName(filename ?? _errorZipFile) ?? throw new InvalidOperationException(),
+                                               Path.GetFileNameWithoutExtension(filename ?? _errorZipFile)) +
                                            "_ServerResponse.xml";
                             LocalDocumentBase.SaveResponse(exception, response, false);
                             zip.AddFile(response, string.Empty);
                         }
 
-                        zip.AddFile(filename, string.Empty);
+                        if (filename != null)
+                        {
+                            zip.AddFile(filename, string.Empty);
+                        }
                         zip.Save(fileNameResultError);
                     }
                 }
@@ -263,13 +265,16 @@ namespace CourierPlatform.Core.Courier
                     {
                         if (exception != null)
                         {
-                            var response = Path.Combine(Path.GetDirectoryName(filename) ?? throw new InvalidOperationException(),
-                                               Path.GetFileNameWithoutExtension(filename)) +
+                            var response = Path.Combine(Path.GetDirectoryName(filename ?? _errorZipFile) ?? throw new InvalidOperationException(),
+                                               Path.GetFileNameWithoutExtension(filename ?? _errorZipFile)) +
                                            "_ServerResponse.xml";
                             LocalDocumentBase.SaveResponse(exception, response, false);
                             zip.AddFile(response, string.Empty);
                         }
-                        zip.AddFile(filename, string.Empty);
+                        if (filename != null)
+                        {
+                            zip.AddFile(filename, string.Empty);
+                        }
                         zip.Save(fileNameResultError);
                     }
                 }
