@@ -302,11 +302,11 @@ namespace CourierPlatform.Core.Courier
                 DateTime changedTime;
                 // A failed parse leaves changedTime at DateTime.MinValue. A card whose
                 // StatusChanged is also MinValue would then match and never be logged. The format
-                // has second precision, so a StatusChanged with a fractional second never equals a
-                // stored value and is added again on every run.
+                // has second precision, so StatusChanged is compared with its fractional second
+                // dropped.
                 DateTime.TryParseExact(((XmlElement)ch).GetAttribute("CourierTime"), "MM'/'dd'/'yyyy HH:mm:ss",
                     CultureInfo.InvariantCulture, DateTimeStyles.None, out changedTime);
-                if (changedTime == Card.StatusChanged)
+                if (changedTime == Card.StatusChanged.AddTicks(-(Card.StatusChanged.Ticks % TimeSpan.TicksPerSecond)))
                 {
                     return false;
                 }
