@@ -655,14 +655,13 @@ namespace CourierPlatform.Core
 						cmd1.ExecuteNonQuery();
 
 						var cmd2 = _connection.CreateCommand();
-						// UNION, not UNION ALL, drops duplicate rows. When both counts are equal,
-						// the sum is only one of them. With 5 file names and 5 archive names,
-						// count1 is 5 while 10 rows were inserted, so the transfer rolls back.
+						// UNION ALL keeps both counts even when they are equal, so the sum
+						// covers every row inserted above.
 						cmd2.CommandText = $@"
 								SELECT SUM(count) FROM 
 								(SELECT COUNT(*) AS count FROM '{sourceTableName}'
 								WHERE FullFileName != ''
-								UNION 
+								UNION ALL
 								SELECT COUNT(*) FROM '{sourceTableName}'
 								WHERE FullArchiveName != '');
 							";
@@ -720,19 +719,20 @@ namespace CourierPlatform.Core
 
 					var alterTableQuery = "ALTER TABLE '" + tableName + "' ADD " + columnName + " " + columnType;
 
+					int count;
 					using(var sdr = ExecuteReader(query))
 					{
 						sdr.Read();
+						count = sdr.GetInt32(0);
+					}
 
-						// The connection is closed while the reader is still used to read the
-						// count. The value was already fetched by Read, and the close lets
-						// ExecuteNonQuery reopen the connection for ALTER TABLE.
-						CloseConnection();
+					// The count is read before the connection is closed, and the close lets
+					// ExecuteNonQuery reopen the connection for ALTER TABLE.
+					CloseConnection();
 
-						if (sdr.GetInt32(0) == 0)
-						{
-							ExecuteNonQuery(alterTableQuery);
-						}
+					if (count == 0)
+					{
+						ExecuteNonQuery(alterTableQuery);
 					}
 				}
 				catch (Exception e)
