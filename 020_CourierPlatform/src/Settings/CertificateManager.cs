@@ -42,7 +42,7 @@ namespace CourierPlatform.Settings
             var result = new List<Cert>();
             var store = new X509Store(StoreName.My, location);
             // OpenExistingOnly makes Open throw rather than create a missing store.
-            store.Open(OpenFlags.ReadWrite | OpenFlags.OpenExistingOnly);
+            store.Open(OpenFlags.ReadOnly | OpenFlags.OpenExistingOnly);
             foreach (var cert in store.Certificates)
                 if (cert.HasPrivateKey)
                     result.Add(new Cert(cert));
