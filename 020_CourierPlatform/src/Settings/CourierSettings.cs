@@ -46,7 +46,7 @@ namespace CourierPlatform.Settings
         string str = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? throw new InvalidOperationException(), "CourierSettings.xml");
         if (File.Exists(str))
         {
-          using (FileStream fileStream = new FileStream(str, FileMode.Open))
+          using (FileStream fileStream = new FileStream(str, FileMode.Open, FileAccess.Read))
           {
             XmlSerializerNamespaces namespaces = new XmlSerializerNamespaces();
             // These namespaces are never passed to Deserialize and do not affect reading.
