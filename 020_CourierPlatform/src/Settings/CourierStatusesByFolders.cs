@@ -18,7 +18,10 @@ namespace CourierPlatform.Settings
     public void ReadXml(XmlReader reader)
     {
       if (reader.IsEmptyElement)
+      {
+        reader.Read();
         return;
+      }
       reader.Read();
       while (reader.NodeType != XmlNodeType.EndElement)
       {
