@@ -71,7 +71,7 @@ namespace CourierPlatform.Settings
                 {
                     // The file is opened and parsed again for each account; any error, including
                     // an account that is missing, is logged only for that account.
-                    using (var fs = new FileStream(path, FileMode.Open))
+                    using (var fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                     {
                         var deserializer = new XmlSerializer(typeof(Migrations.V0.CourierSettings));
                         var settings = deserializer.Deserialize(fs) as Migrations.V0.CourierSettings ?? throw new Exception();
@@ -272,7 +272,7 @@ namespace CourierPlatform.Settings
             {
                 try
                 {
-                    using (var fs = new FileStream(path, FileMode.Open))
+                    using (var fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                     {
                         var deserializer = new XmlSerializer(typeof(Migrations.V2.CourierSettings));
                         var settings = deserializer.Deserialize(fs) as Migrations.V2.CourierSettings ?? throw new Exception();
