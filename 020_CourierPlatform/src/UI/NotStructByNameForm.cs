@@ -81,9 +81,9 @@ namespace CourierPlatform.UI
         }
 
         /// <summary>
-        /// OK is enabled first and then disabled by the first row whose mask fails. Checking stops
-        /// there, so only one message is shown and later rows keep their current colour. Only masks
-        /// are checked here, not date formats.
+        /// OK is enabled first and then disabled by the first row whose mask or date format fails.
+        /// Checking stops there, so only one message is shown and later rows keep their current
+        /// colour. Both masks and date formats are checked here.
         /// </summary>
         private void CheckDataGrid()
         {
@@ -106,6 +106,14 @@ namespace CourierPlatform.UI
                 {
                     style.ForeColor = System.Drawing.Color.Black;
                     _grid.Rows[index].Cells[Mask.Index].Style = style;
+                    var format = (string)_grid.Rows[index].Cells[FormatDate.Index].Value;
+                    if (string.IsNullOrEmpty(format) || !Regex.IsMatch(format, PatternDate))
+                    {
+                        MessageBox.Show($@"Строка {index + 1}. Формат даты содержит недопустимые символы или пустой", @"Ошибка");
+                        _okButton.Enabled = false;
+                        return;
+                    }
+
                     continue;
                 }
 
