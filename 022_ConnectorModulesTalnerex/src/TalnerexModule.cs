@@ -43,7 +43,7 @@ namespace Connector.Modules.Talnerex
         /// <param name="kernel">Контейнер</param>
         public void OnUnload(IKernel kernel)
         {
-            kernel.Unload(Name);
+            kernel.Unbind<ITalnerexModule>();
         }
 
         /// <summary>Проверка зависимостей</summary>
