@@ -317,12 +317,18 @@ namespace Launcher
                 var recoveryMessage = $"Восстановление СФЕРА Коннектор версии {_recoveryVersion}."; 
                 Logger.Write(recoveryMessage);
                 Console.WriteLine(recoveryMessage);
+                var backupExists = Directory.Exists(Path.Combine(_servicePath, BackupFolderName, _recoveryVersion));
                 RestoreBackupFiles();
-                DeleteIncludedAdditionalModulesIfNecessary();
-                // In recovery, only the AutoUpdate change decides whether the service is
+                // Without a backup folder nothing is changed and the service is restarted as it
+                // was. Otherwise only the AutoUpdate change decides whether the service is
                 // restarted. Restore errors do not block the restart, but a missing settings.xml
                 // or AutoUpdate node leaves the service stopped.
-                updateResult = TurnOffAutoUpdate();
+                updateResult = true;
+                if (backupExists)
+                {
+                    DeleteIncludedAdditionalModulesIfNecessary();
+                    updateResult = TurnOffAutoUpdate();
+                }
             }
             else
             {
