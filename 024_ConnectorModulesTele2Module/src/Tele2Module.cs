@@ -42,7 +42,7 @@ namespace Connector.Modules.Tele2Module
     /// </summary>
     public void OnUnload(IKernel kernel)
     {
-      kernel.Unload(Name);
+      kernel.Unbind<ITele2Module>();
     }
 
     /// <summary>
