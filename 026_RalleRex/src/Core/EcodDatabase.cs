@@ -193,9 +193,9 @@ namespace RalleRex.Core
             Logger.Write("Перемещён файл из " + processedFile + " в " + destFile);
             if (trackingIDnode != null)
             {
-                // The stored FileName is the id plus ".xml", such as "5.xml", and not the name the
-                // file was moved under. The stored FilePath is the "sent" folder.
-                AddDocument(fileId, trackingIDnode.InnerText, relation.Id, destDir, Convert.ToString(fileId) + ".xml");
+                // The stored FileName is the name the file was moved under. The stored FilePath is
+                // the "sent" folder.
+                AddDocument(fileId, trackingIDnode.InnerText, relation.Id, destDir, Path.GetFileName(destFile));
             }
             // A local "loaded" status is always written with the local time. This gives every
             // recorded document at least one FilesStatus row, which the inner joins in the lookups
