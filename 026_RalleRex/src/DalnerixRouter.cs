@@ -332,14 +332,16 @@ namespace RalleRex
                                     Logger.Write("Изменение статуса документа на сервере на R (прочитанный)");
                                     ProgressbarTextLabel("Изменение статуса документа на сервере на R (прочитанный)");
                                     _adapter.SetDocumentStatus(documentInfo.TrackingID, "R");
-                                    _ecodDatabase.AddDocumentStatus(fileId, DateTime.Now, "СФЕРА Коннектор: Загружен", "R");
+                                    if (fileId != 0)
+                                        _ecodDatabase.AddDocumentStatus(fileId, DateTime.Now, "СФЕРА Коннектор: Загружен", "R");
                                 }
                                 else
                                 {
                                     Logger.Write("Изменение статуса документа на сервере на N (новый)");
                                     ProgressbarTextLabel("Изменение статуса документа на сервере на N (новый)");
                                     _adapter.SetDocumentStatus(documentInfo.TrackingID, "N");
-                                    _ecodDatabase.AddDocumentStatus(fileId, DateTime.Now, "СФЕРА Коннектор: Загружен", "N");
+                                    if (fileId != 0)
+                                        _ecodDatabase.AddDocumentStatus(fileId, DateTime.Now, "СФЕРА Коннектор: Загружен", "N");
                                 }
                             }
                             catch (Exception ex)
