@@ -209,9 +209,9 @@ namespace RalleRex.UI
 
         private void MainFormProgressbarActivate(bool visible)
         {
-            // Router events are raised on the exchange thread. Invoke runs the update on the UI
-            // thread and blocks the caller until it has finished.
-            lblExchangeIteration.Invoke((MethodInvoker)(() =>
+            // Router events are raised on the exchange thread. BeginInvoke queues the update on
+            // the UI thread and returns without waiting for it.
+            lblExchangeIteration.BeginInvoke((MethodInvoker)(() =>
             {
                 lblExchangeIteration.Visible = visible;
                 prgbrExchangeIteration.Visible = visible;
@@ -221,7 +221,7 @@ namespace RalleRex.UI
 
         private void MainFormProgressbarTextLabel(string value)
         {
-            lblExchangeIteration.Invoke((MethodInvoker)(() => { lblExchangeIteration.Text = value; }));
+            lblExchangeIteration.BeginInvoke((MethodInvoker)(() => { lblExchangeIteration.Text = value; }));
         }
 
         private void OpenSelectedDirectory(object sender, EventArgs e)
