@@ -27,7 +27,7 @@ namespace Connector.Modules.Garrano
 
         public void OnUnload(IKernel kernel)
         {
-            kernel.Unload(Name);
+            kernel.Unbind<IGarranoModule>();
         }
 
         public void OnVerifyRequiredModules()

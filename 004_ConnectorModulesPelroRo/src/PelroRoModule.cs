@@ -33,7 +33,7 @@ namespace Connector.Modules.PelroRo
         }
         public void OnUnload(IKernel kernel)
         {
-            Kernel.Unload(Name);
+            kernel.Unbind<IPelroRoModule>();
         }
         public void OnVerifyRequiredModules()
         {

@@ -30,7 +30,7 @@ namespace Connector.Modules.Nordavo
 
         public void OnUnload(IKernel kernel)
         {
-            kernel.Unload(Name);
+            kernel.Unbind<INordavoModule>();
         }
 
         public void OnVerifyRequiredModules()

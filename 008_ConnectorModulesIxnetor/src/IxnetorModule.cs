@@ -28,7 +28,7 @@ namespace Connector.Modules.Ixnetor
 
         public void OnUnload(IKernel kernel)
         {
-            kernel.Unload(Name);
+            kernel.Unbind<IIxnetorModule>();
         }
 
         public void OnVerifyRequiredModules()

@@ -27,7 +27,7 @@ namespace Connector.Modules.PrineTo
 
         public void OnUnload(IKernel kernel)
         {
-            kernel.Unload(Name);
+            kernel.Unbind<IPrineToModule>();
         }
 
         public void OnVerifyRequiredModules()

@@ -27,7 +27,7 @@ namespace Connector.Modules.Evnolin
             Kernel.Rebind<IEvnolinModule>().To<EvnolinProcess>();
         }
 
-        public void OnUnload(IKernel kernel) => kernel.Unload(Name);
+        public void OnUnload(IKernel kernel) => kernel.Unbind<IEvnolinModule>();
 
         public void OnVerifyRequiredModules()
         {
