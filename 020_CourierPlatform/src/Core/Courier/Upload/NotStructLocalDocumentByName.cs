@@ -207,9 +207,11 @@ namespace CourierPlatform.Core.Courier.Upload
                                 break;
                             case NotStructByNameMask.ContractDate:
                                 if(result.Contract == null) result.Contract = new DocumentRef();
-                                // Unlike the document date, the contract date is parsed with the
-                                // current culture and no fixed format.
-                                result.Contract.Date = DateTime.Parse(fileNamePart);
+                                // The contract date is read with the folder's date format, or
+                                // else with the current culture.
+                                result.Contract.Date = DateTime.TryParseExact(fileNamePart, formatDate, CultureInfo.InvariantCulture, DateTimeStyles.None, out var contractDate)
+                                    ? contractDate
+                                    : DateTime.Parse(fileNamePart);
                                 break;
                             case NotStructByNameMask.Relation:
                                 if(Enum.TryParse(fileNamePart, out RelationType relationType))
