@@ -27,7 +27,7 @@ namespace Connector.Modules.Valrolia.Core
         /// </summary>
         private static bool _taskResult;
         private IClientWrapper _clientWrapper;
-        private static string _settingpath;
+        private string _settingpath;
         private ValroliaSettings _setting;
         private Company _myCompany;
         private SettingControl _settingControl;

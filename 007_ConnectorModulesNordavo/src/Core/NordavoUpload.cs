@@ -33,7 +33,7 @@ namespace Connector.Modules.Nordavo.Core
         /// Static flag: while it is 1, Process on any instance returns without doing work.
         /// </summary>
         private static int _taskProcess;
-        private static string _settingPath;
+        private string _settingPath;
         private IClientWrapper _clientWrapper;
         private string _patternFile;
         private SettingControl _settingControl;
@@ -320,7 +320,7 @@ namespace Connector.Modules.Nordavo.Core
         private NordavoSettings LoadSettings()
         {
             // Gives a separate file per connector login: <assembly
-            // folder>\Courier\<ConnectorLogin>\NordavoSettings.xml. Also sets the static path
+            // folder>\Courier\<ConnectorLogin>\NordavoSettings.xml. Also sets the path
             // that SaveSettings writes to.
             _settingPath = Path.Combine(Path.Combine(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Courier"), _clientWrapper.AccountConfigurations.ConnectorLogin), "NordavoSettings.xml");
             if (!File.Exists(_settingPath))

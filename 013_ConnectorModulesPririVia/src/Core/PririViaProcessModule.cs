@@ -22,7 +22,7 @@ namespace Connector.Modules.PririVia.Core
         private const string FolderProcessingError = "ProcessingError";
 
         private static bool _isProcessing;
-        private static string _settingsFilePath;
+        private string _settingsFilePath;
 
         private IClientWrapper _clientWrapper;
         private PririViaSettings _setting;
@@ -122,7 +122,7 @@ namespace Connector.Modules.PririVia.Core
         private PririViaSettings LoadSettings()
         {
             // The path is <assembly dir>\Courier\<ConnectorLogin>\PririviaSettings.xml. It is also
-            // stored statically for EventProcessed.
+            // stored for EventProcessed.
             var executingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ??
                                      throw new InvalidOperationException();
             var courierFolder = Path.Combine(executingDirectory, "Courier");

@@ -44,7 +44,7 @@ namespace Connector.Modules.Duckbill.Core
         /// Static, so the path written by the last LoadSettings call is shared by every instance
         /// and is what EventProcessed saves to.
         /// </summary>
-        private static string _settingPath;
+        private string _settingPath;
 
         /// <summary>
         /// Признак выполння задачи выполнения проверки.

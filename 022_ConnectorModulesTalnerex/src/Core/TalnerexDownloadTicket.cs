@@ -36,7 +36,7 @@ namespace Connector.Modules.Talnerex.Core
         /// <summary>
         /// Путь к файлу с настройками модуля.
         /// </summary>
-        private static string _settingpath;
+        private string _settingpath;
 
         /// <summary>
         /// Static, so it is shared by all instances in the process. Only one Process call runs at a
@@ -312,7 +312,7 @@ namespace Connector.Modules.Talnerex.Core
             var pathCourier = Path.Combine(exePath, "Courier");
             var pathConnector = Path.Combine(pathCourier, connectorName);
             // The path is <assembly folder>\Courier\<connector login>\HSettings.xml. It sets the
-            // static _settingpath that CreateSettingFile and SaveSettings write to, so this must
+            // _settingpath that CreateSettingFile and SaveSettings write to, so this must
             // run before them.
             _settingpath = Path.Combine(pathConnector, "HSettings.xml");
 

@@ -26,7 +26,7 @@ namespace Connector.Modules.Tele2Module.Core
     public List<DocumentEventType> EventTypes { get; } = new List<DocumentEventType>();
 
     private IClientWrapper _clientWrapper;
-    private static string _settingpath;
+    private string _settingpath;
     private Tele2Settings _setting;
     private SettingControl _settingControl;
 
@@ -188,8 +188,7 @@ namespace Connector.Modules.Tele2Module.Core
 
     private Tele2Settings LoadSettings()
     {
-      // Example: <assembly folder>\Courier\<ConnectorLogin>\Tele2Settings.xml. The field is
-      // static, so the last Init decides the path for every instance.
+      // Example: <assembly folder>\Courier\<ConnectorLogin>\Tele2Settings.xml.
       _settingpath = Path.Combine(Path.Combine(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Courier"), _clientWrapper.AccountConfigurations.ConnectorLogin), "Tele2Settings.xml");
       if (!File.Exists(_settingpath))
       {
