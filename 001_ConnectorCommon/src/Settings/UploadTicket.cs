@@ -28,7 +28,7 @@ namespace Connector.Common.Settings
                 // The value is stored before it is checked, so a path with invalid characters is
                 // kept and only folder creation is skipped.
                 _path = value;
-                if (_path.IndexOfAny(Path.GetInvalidPathChars()) != -1)
+                if (_path == null || _path.IndexOfAny(Path.GetInvalidPathChars()) != -1)
                 {
                     return;
                 }
