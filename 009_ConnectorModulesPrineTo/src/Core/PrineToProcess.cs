@@ -519,7 +519,7 @@ namespace Connector.Modules.PrineTo.Core
                     }
                     catch (Exception e)
                     {
-                        var exist = ExpectedExceptions.Any(x => e.Message.Contains(x));
+                        var exist = ExpectedExceptions.Any(x => x != "Ошибка соединения:" && e.Message.Contains(x));
                         if (!exist)
                         {
                             Logger.Write($"Ошибка обновления статуса документа с id [{documentEvent.DocumentId}]. {e}");
