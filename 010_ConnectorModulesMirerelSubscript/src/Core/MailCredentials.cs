@@ -43,7 +43,7 @@ namespace Connector.Modules.MirerelSubscription.Core
                 var path = Path.Combine(AssemblyFolder, @"mailSettings.xml");
                 if (File.Exists(path))
                 {
-                    using (var reader = new FileStream(Path.Combine(AssemblyFolder, path), FileMode.Open))
+                    using (var reader = new FileStream(Path.Combine(AssemblyFolder, path), FileMode.Open, FileAccess.Read))
                     {
                         var serializer = new XmlSerializer(typeof(MailCredentials));
 

@@ -84,7 +84,7 @@ namespace CourierPlatform.Settings.Migration
                 string path = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? string.Empty, "CourierSettings.xml");
                 if (File.Exists(path))
                 {
-                    using (FileStream fileStream = new FileStream(path, FileMode.Open))
+                    using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read))
                     {
                         XmlSerializer serializer = new XmlSerializer(typeof(T));
                         // The "as" cast gives null rather than an exception when the root object

@@ -31,7 +31,7 @@ namespace Syletro.ELROTORConnector.Settings
                     // Any read failure, including a null result, falls through to UpdateSettings,
                     // which may rewrite the file.
                     var xmls = new XmlSerializer(typeof(ConnectorSettings));
-                    using (var fs = new FileStream(fileName, FileMode.Open))
+                    using (var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                     {
                         settings = xmls.Deserialize(fs) as ConnectorSettings;
                         if (settings == null)
