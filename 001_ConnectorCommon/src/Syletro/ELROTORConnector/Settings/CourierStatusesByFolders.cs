@@ -22,12 +22,12 @@ namespace Syletro.ELROTORConnector.Settings
 
         public void ReadXml(XmlReader reader)
         {
-            // An empty element has no end tag, so reading past it would consume the parent's
-            // content; return before any Read call.
+            // An empty element has no end tag; it is read past so the parent's next element follows.
             if (reader.IsEmptyElement)
             {
                 // We do not need to do anything else to populate
                 // an empty dictionary
+                reader.Read();
                 return;
             }
 
