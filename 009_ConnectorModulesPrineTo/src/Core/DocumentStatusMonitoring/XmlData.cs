@@ -73,8 +73,8 @@ namespace Connector.Modules.PrineTo.Core.DocumentStatusMonitoring
             var lastDocumentHistory = DocumentHistory.OrderByDescending(x => x.Date).FirstOrDefault()?.Date;
             var lastStatuses = statuses.Items?.OrderByDescending(x => x.CourierTime).FirstOrDefault()?.CourierTime;
             // Only the newest times are compared, so a change that leaves the latest date the same
-            // is not written.
-            if (lastDocumentHistory == lastStatuses)
+            // is not written. The file keeps whole seconds, so the fractional second is dropped.
+            if (lastDocumentHistory?.AddTicks(-(lastDocumentHistory.Value.Ticks % TimeSpan.TicksPerSecond)) == lastStatuses)
             {
                 return true;
             }
