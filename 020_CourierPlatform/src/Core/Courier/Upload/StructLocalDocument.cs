@@ -482,6 +482,12 @@ namespace CourierPlatform.Core.Courier.Upload
             if (KndFormatCode.IsUpdOrUcd(Knd) && inn.Length != 10)
             {
                 signerPersionElement = Xdoc.CreateElement(Knd == "1115125" ? "ФЛ" : "ИП");
+                if (!string.IsNullOrEmpty(inn))
+                {
+                    var signerAttribute = Xdoc.CreateAttribute("ИННФЛ");
+                    signerAttribute.InnerText = inn;
+                    signerPersionElement.Attributes.Append(signerAttribute);
+                }
             }
             else
             {
@@ -662,10 +668,8 @@ namespace CourierPlatform.Core.Courier.Upload
         /// </summary>
         internal void CorrectXmlCustomsDeclarationNumber()
         {
-            // Only the first СведТов row is checked; customs entries in the other rows stay
-            // unchanged.
-            var node = Xdoc.SelectSingleNode(@"//ТаблСчФакт/СведТов");
-            if (node != null)
+            // Every СведТов row is checked.
+            foreach (XmlNode node in Xdoc.SelectNodes(@"//ТаблСчФакт/СведТов").Cast<XmlNode>().ToList())
             {
                 // Проверяем наличие родительского тега СвТД и номера ГТД
                 foreach (XmlNode childNode in node.ChildNodes.Cast<XmlNode>().ToList())
