@@ -224,9 +224,9 @@ namespace ExpressPlatform.Core
 			if (xmlNode != null)
 			{
 				// The Files row is written only when tracking-id is present. It records the sent
-				// folder and "<Id>.xml", not the moved file's name. The status rows below are
-				// written either way.
-				AddDocument(num, xmlNode.InnerText, relation.Id, text2, Convert.ToString(num) + ".xml");
+				// folder and the name the file was moved under. The status rows below are written
+				// either way.
+				AddDocument(num, xmlNode.InnerText, relation.Id, text2, Path.GetFileName(text3));
 			}
 			// The local "loaded" status is always recorded. The server status is added only when
 			// the date, status and description nodes are all present.
