@@ -11,12 +11,6 @@ namespace Connector.Modules.Valrolia.Deferred.Core
     {
         #region Свойства
 
-        /// <summary>
-        /// Set only by LoadSettings with a non-blank login. Until then SaveSettings has no path,
-        /// and the failure is only logged.
-        /// </summary>
-        private static string _settingsFilePath;
-
         public static ILogger Logger { get; set; }
 
         #endregion
@@ -29,30 +23,35 @@ namespace Connector.Modules.Valrolia.Deferred.Core
         /// </summary>
         public static IValroliaDeferredSettings LoadSettings(string connectorLogin)
         {
+            if (!string.IsNullOrWhiteSpace(connectorLogin))
+            {
+                var settingsFilePath = SettingsFilePath(connectorLogin);
+
+                if (!File.Exists(settingsFilePath))
+                {
+                    var defaultSettings = new ValroliaDeferredSettings();
+                    SaveSettings(defaultSettings, connectorLogin);
+                    return defaultSettings;
+                }
+
+                Logger.Write($"Настройки модуля файл {settingsFilePath}.");
+                // A null deserialization result also falls back to defaults.
+                return Utils.DeserializeFromFile<ValroliaDeferredSettings>(settingsFilePath) ??
+                       new ValroliaDeferredSettings();
+            }
+
+            return new ValroliaDeferredSettings();
+        }
+
+        private static string SettingsFilePath(string connectorLogin)
+        {
             string courierDir =
                 Path.Combine(
                     Path.GetDirectoryName(
                         Assembly.GetExecutingAssembly().Location) ??
                                  throw new InvalidOperationException(),
                     "Courier");
-            if (!string.IsNullOrWhiteSpace(connectorLogin))
-            {
-                _settingsFilePath = Path.Combine(Path.Combine(courierDir, connectorLogin), "ValroliaDeferredSettings.xml");
-
-                if (!File.Exists(_settingsFilePath))
-                {
-                    var defaultSettings = new ValroliaDeferredSettings();
-                    SaveSettings(defaultSettings);
-                    return defaultSettings;
-                }
-
-                Logger.Write($"Настройки модуля файл {_settingsFilePath}.");
-                // A null deserialization result also falls back to defaults.
-                return Utils.DeserializeFromFile<ValroliaDeferredSettings>(_settingsFilePath) ??
-                       new ValroliaDeferredSettings();
-            }
-
-            return new ValroliaDeferredSettings();
+            return Path.Combine(Path.Combine(courierDir, connectorLogin), "ValroliaDeferredSettings.xml");
         }
 
         /// <summary>
@@ -86,13 +85,13 @@ namespace Connector.Modules.Valrolia.Deferred.Core
         /// <summary>
         /// Функция записи настроек модуля.
         /// </summary>
-        public static void SaveSettings(IValroliaDeferredSettings settings)
+        public static void SaveSettings(IValroliaDeferredSettings settings, string connectorLogin)
         {
             try
             {
                 // Overwrites the file. Errors are logged and swallowed, so callers cannot tell
                 // that saving failed.
-                using (var stream = new StreamWriter(_settingsFilePath))
+                using (var stream = new StreamWriter(SettingsFilePath(connectorLogin)))
                 {
                     var xmlSerializer = new XmlSerializer(typeof(ValroliaDeferredSettings));
                     var namespaces = new XmlSerializerNamespaces();

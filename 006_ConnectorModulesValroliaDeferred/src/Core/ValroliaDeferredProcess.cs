@@ -86,8 +86,7 @@ namespace Connector.Modules.Valrolia.Deferred.Core
         /// </summary>
         public void EventProcessed()
         {
-            // Writes to the file path chosen by the last LoadSettings call.
-            Helper.SaveSettings(((SettingControl)UserControl).GetSettings());
+            Helper.SaveSettings(((SettingControl)UserControl).GetSettings(), _clientWrapper.AccountConfigurations.ConnectorLogin);
         }
 
         /// <summary>

@@ -101,7 +101,7 @@ namespace Connector.Modules.Calmelor.Core
 		{
 			// Reads the settings from the UI control, creating the control if it does not exist
 			// yet.
-			Helper.SaveSettings(((UI.SettingControl)UserControl).GetSettings());
+			Helper.SaveSettings(((UI.SettingControl)UserControl).GetSettings(), _clientWrapper);
 		}
 
 		public void Init(IClientWrapper clientWrapper)

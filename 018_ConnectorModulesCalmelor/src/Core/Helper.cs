@@ -26,8 +26,6 @@ namespace Connector.Modules.Calmelor.Core
 		private const int CodePage = 866;
 		private const string OriginalNameMask = "{OriginalName}";
 
-		private static string _settingsFilePath;
-
 		/// <summary>
 		/// Создает имя документа по маске.
 		/// </summary>
@@ -133,22 +131,26 @@ namespace Connector.Modules.Calmelor.Core
 		/// </summary>
 		public static CalmelorSettings LoadSettings(IClientWrapper clientWrapper)
 		{
-			// Settings live per account under "Courier\<login>\CalmelorSettings.xml" next to the
-			// assembly. SaveSettings writes to this path, so LoadSettings must run first.
-			_settingsFilePath = Path.Combine(Path.Combine(Path.Combine(
-				Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)  ?? throw new InvalidOperationException(), "Courier"), clientWrapper.AccountConfigurations.ConnectorLogin), "CalmelorSettings.xml");
+			var settingsFilePath = SettingsFilePath(clientWrapper);
 
-			if (!File.Exists(_settingsFilePath))
+			if (!File.Exists(settingsFilePath))
 			{
 				// A default file is created on first run so the deserialization below has
 				// something to read.
-				SaveSettings(new CalmelorSettings());
+				SaveSettings(new CalmelorSettings(), clientWrapper);
 			}
 
-			Logger.Write("Настройки модуля файл " + _settingsFilePath + ".");
+			Logger.Write("Настройки модуля файл " + settingsFilePath + ".");
 			// A file that fails to deserialize to an object falls back to default settings.
-			return Utils.DeserializeFromFile<CalmelorSettings>(_settingsFilePath) ?? new CalmelorSettings();
+			return Utils.DeserializeFromFile<CalmelorSettings>(settingsFilePath) ?? new CalmelorSettings();
 		}
+
+		/// <summary>
+		/// Settings live per account under "Courier\&lt;login&gt;\CalmelorSettings.xml" next to the
+		/// assembly.
+		/// </summary>
+		private static string SettingsFilePath(IClientWrapper clientWrapper) => Path.Combine(Path.Combine(Path.Combine(
+			Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)  ?? throw new InvalidOperationException(), "Courier"), clientWrapper.AccountConfigurations.ConnectorLogin), "CalmelorSettings.xml");
 
 		/// <summary> Сохранить маску имени файла документа. </summary>
 		public static string SaveFileNameMask(string fileNameMask)
@@ -160,11 +162,11 @@ namespace Connector.Modules.Calmelor.Core
 		/// <summary>
 		/// Сохраняет настройки в xml в файл "CalmelorSettings.xml".
 		/// </summary>
-		public static void SaveSettings(CalmelorSettings settings)
+		public static void SaveSettings(CalmelorSettings settings, IClientWrapper clientWrapper)
 		{
 			try
 			{
-                using (var file = new StreamWriter(_settingsFilePath))
+                using (var file = new StreamWriter(SettingsFilePath(clientWrapper)))
 				{
 					var xml = new XmlSerializer(typeof(CalmelorSettings));
 					// Empty namespaces keep the xsi/xsd declarations out of the root element.

@@ -133,7 +133,7 @@ namespace Connector.Modules.Calmelor.UI
 					// Persists the whole _settings object as it stands now. This includes flags
 					// and folders already written by the checkbox and folder handlers, but not
 					// typed folder paths or masks, which wait for GetSettings.
-					Helper.SaveSettings(_settings);
+					Helper.SaveSettings(_settings, _clientWrapper);
 				}
 			}
 		}
@@ -149,7 +149,7 @@ namespace Connector.Modules.Calmelor.UI
 			{
 				if (form.ShowDialog() == DialogResult.OK)
 				{
-					Helper.SaveSettings(_settings);
+					Helper.SaveSettings(_settings, _clientWrapper);
 				}
 			}
 		}
