@@ -128,22 +128,30 @@ namespace Connector.Tests
 		/// <summary>
 		/// For each of the account's modules from the assemblies of <paramref name="settingsTypes"/>: types a new path into
 		/// the first text box of its settings control, saves as the account dialog's "Save" does, and checks that a
-		/// settings file of the account beside the module's DLL holds that path.
+		/// settings file of the account beside the module's DLL holds that path. The same module of another account
+		/// loads its settings in between.
 		/// </summary>
 		public static void EditAndSave(Account account, params Type[] settingsTypes)
 		{
 			System.Windows.Forms.TextBox First(System.Windows.Forms.Control c) => c.Controls.OfType<System.Windows.Forms.TextBox>().FirstOrDefault()
 				?? c.Controls.Cast<System.Windows.Forms.Control>().Select(First).FirstOrDefault(x => x != null);
+			var other = Account(account.Login, account.ConnectorLogin + "-other");
 			using (var wrapper = Kernel.Get<IClientWrapperFactory>().GetClientWrapper(account))
+			using (var otherWrapper = Kernel.Get<IClientWrapperFactory>().GetClientWrapper(other))
 			{
-				var modules = Kernel.Get<IUserModulesFactory>().GetUserModules(account, wrapper).Where(m => settingsTypes.Any(t => t.Assembly == m.GetType().Assembly)).ToList();
+				bool Edited(object m) => settingsTypes.Any(t => t.Assembly == m.GetType().Assembly);
+				var modules = Kernel.Get<IUserModulesFactory>().GetUserModules(account, wrapper).Where(Edited).ToList();
+				var others = Kernel.Get<IUserModulesFactory>().GetUserModules(other, otherWrapper).Where(Edited).ToList();
 				Assert.Equal(settingsTypes.Length, modules.Count);
 				foreach (var module in modules)
 					using (module)
+					using (var otherModule = others.Single(m => m.GetType() == module.GetType()))
 					{
 						Assert.True(module.HasOwnSettings);
 						var value = Path.Combine(Root, "edited-" + Guid.NewGuid().ToString("N"));
-						First(module.UserControl).Text = value;
+						var control = module.UserControl;
+						Assert.NotNull(otherModule.UserControl);
+						First(control).Text = value;
 						module.EventProcessed();
 						var folder = Path.Combine(Path.GetDirectoryName(module.GetType().Assembly.Location), "Courier", account.ConnectorLogin);
 						Assert.Contains(Directory.GetFiles(folder), f => File.ReadAllText(f).Contains(value));
