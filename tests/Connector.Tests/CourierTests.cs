@@ -277,6 +277,29 @@ namespace Connector.Tests
 		}
 
 		[Fact]
+		public void The_documents_table_of_an_earlier_version_is_moved_into_the_downloaded_files()
+		{
+			var database = CourierEnvironment.Kernel.Get<ISqLiteDataBase>();
+			string withArchives = "legacy-" + Guid.NewGuid().ToString("N"), withoutArchives = "legacy-" + Guid.NewGuid().ToString("N");
+			using (var connection = new System.Data.SQLite.SQLiteConnection($"Data Source={Path.Combine(CourierEnvironment.Root, "DataBase.sqlite3")};Version=3;"))
+			{
+				connection.Open();
+				new System.Data.SQLite.SQLiteCommand($@"CREATE TABLE 'Courier_{withArchives}_Documents' (id INTEGER, FullFileName TEXT, FullArchiveName TEXT);
+INSERT INTO 'Courier_{withArchives}_Documents' VALUES (1, 'a.xml', 'a.zip');
+CREATE TABLE 'Courier_{withoutArchives}_Documents' (id INTEGER, FullFileName TEXT);
+INSERT INTO 'Courier_{withoutArchives}_Documents' VALUES (2, 'b.xml');", connection).ExecuteNonQuery();
+			}
+
+			using (var connection = database.GetConnection(ExchangePlatform.Courier, withArchives))
+			{
+				Assert.Equal("a.xml", connection.GetDownloadedFilesInfo(1, DownloadedFileType.XmlContainer).Single().LocalFullFileName);
+				Assert.Equal("a.zip", connection.GetDownloadedFilesInfo(1, DownloadedFileType.RelatedFile).Single().LocalFullFileName);
+			}
+			using (var connection = database.GetConnection(ExchangePlatform.Courier, withoutArchives))
+				Assert.Equal("b.xml", connection.GetDownloadedFilesInfo(2, DownloadedFileType.XmlContainer).Single().LocalFullFileName);
+		}
+
+		[Fact]
 		public void A_structured_document_in_the_upload_folder_is_sent_and_moved_to_Sent()
 		{
 			var supplier = Supplier();
