@@ -101,6 +101,17 @@ namespace Connector.Tests
 			Assert.Contains("<AutoUpdate>false</AutoUpdate>", File.ReadAllText(Path.Combine(_root, "settings.xml")));
 		}
 
+		[Fact]
+		public void Recovery_to_a_version_without_backup_leaves_the_installation_as_it_is()
+		{
+			Write("Connector.Modules.Test.dll", "");
+
+			Run("recovery", "23.1.0");
+
+			Assert.True(File.Exists(Path.Combine(_root, "Connector.Modules.Test.dll")));
+			Assert.Contains("<AutoUpdate>true</AutoUpdate>", File.ReadAllText(Path.Combine(_root, "settings.xml")));
+		}
+
 		private string Write(string relativePath, string text)
 		{
 			var path = Path.Combine(_root, relativePath);
