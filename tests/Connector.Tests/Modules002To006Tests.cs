@@ -153,17 +153,19 @@ namespace Connector.Tests
 			var local = Folder("valrolia");
 			long accepted = Send().Id, rejected = Send().Id, other = Send().Id;
 			var buyer = Account(Buyer, "buyer-valrolia");
-			Func<long, string, string, string> aperak = (id, login, sg4) => $"<APERAK><UNH><E0062>{id}</E0062></UNH><DTM><C507><E2005>137</E2005><E2380>{DateTime.Today:yyyyMMdd}</E2380></C507></DTM><SG2><RFF><C506><E1153>ACD</E1153><E1154>{login}</E1154></C506></RFF></SG2><SG4>{sg4}</SG4></APERAK>";
+			Func<object, string, string, string> aperak = (id, login, sg4) => $"<APERAK><UNH><E0062>{id}</E0062></UNH><DTM><C507><E2005>137</E2005><E2380>{DateTime.Today:yyyyMMdd}</E2380></C507></DTM><SG2><RFF><C506><E1153>ACD</E1153><E1154>{login}</E1154></C506></RFF></SG2><SG4>{sg4}</SG4></APERAK>";
 			File.WriteAllText(Path.Combine(remote, "ok.xml"), aperak(accepted, buyer.ConnectorLogin.ToUpperInvariant(), "<ERC><C901><E9321>OK</E9321></C901></ERC><SG5><FTX><C108><E4440>Товар получен</E4440></C108></FTX></SG5>"));
 			File.WriteAllText(Path.Combine(remote, "err.xml"), aperak(rejected, buyer.ConnectorLogin, "<ERC><C901><E9321>ERR</E9321></C901></ERC><FTX><C108><E4440>Нет заказа</E4440><E4440>Неверная цена</E4440></C108></FTX>"));
 			File.WriteAllText(Path.Combine(remote, "other.xml"), aperak(other, "someone-else", "<ERC><C901><E9321>OK</E9321></C901></ERC>"));
+			File.WriteAllText(Path.Combine(remote, "bad.xml"), aperak("abc", buyer.ConnectorLogin, "<ERC><C901><E9321>OK</E9321></C901></ERC>"));
 			Shell($"chown -R {SftpUser} {remote}");
 			Settings(buyer, new ValroliaSettings { EnableProcess = true, FtpAdress = "127.0.0.1", FtpUserName = SftpUser, FtpUserPassword = SftpPassword, FtpFolderPath = remote, AperakFolderPath = local });
 
 			Run(buyer);
 
-			Assert.Equal(new[] { "err.xml", "ok.xml", "other.xml" }, Directory.GetFiles(Path.Combine(remote, "Processed")).Select(Path.GetFileName).OrderBy(x => x));
+			Assert.Equal(new[] { "bad.xml", "err.xml", "ok.xml", "other.xml" }, Directory.GetFiles(Path.Combine(remote, "Processed")).Select(Path.GetFileName).OrderBy(x => x));
 			Assert.Equal(new[] { "other.xml" }, Directory.GetFiles(local).Select(Path.GetFileName));
+			Assert.True(File.Exists(Path.Combine(local, "ProcessingError", "bad.xml")));
 			var (document, tickets) = Seen(accepted);
 			Assert.Equal(DocumentStatus.Accepted, document.Status);
 			Assert.Contains("Товар получен", tickets);
