@@ -44,7 +44,7 @@ namespace Connector.Tests
 			var folder = Directory.CreateDirectory(root + "\\Out\\Agreement").FullName;
 			var pdf = Encoding.ASCII.GetBytes("%PDF-1.4 " + Guid.NewGuid());
 			File.WriteAllBytes(Path.Combine(folder, "Agreement_Cooperation.pdf"), pdf);
-			File.WriteAllText(Path.Combine(folder, "clients.csv"), $"1,{BuyerInn},770201001\n2,77A2000002,770201001\n3,123456789012345,\n4,1,2,3");
+			File.WriteAllText(Path.Combine(folder, "clients.csv"), $"1,{BuyerInn},770201001\n2,77A2000002,770201001\n3,123456789012345,\n4,1,2,3\n5,{BuyerInn}");
 
 			Run(supplier);
 
