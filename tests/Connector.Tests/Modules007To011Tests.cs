@@ -129,6 +129,10 @@ namespace Connector.Tests
 				database.InsertDocumentEvents(new[] { new DocumentEvent { Id = 900000000 + id, DocumentId = id, EventType = DocumentEventType.Custom } });
 			}
 			Settings(buyer, new PrineToSettings { EnableProcess = true, AperakFolder = aperaks, StatusFolder = statuses, ServicesFolder = services, ProductsFolder = Folder("prineto-products") });
+			// A pass cancelled before it starts, as when the service stops, leaves the next pass free to run.
+			using (var wrapper = Kernel.Get<IClientWrapperFactory>().GetClientWrapper(buyer))
+			using (var module = Kernel.Get<IUserModulesFactory>().GetUserModules(buyer, wrapper).Single(m => m is Connector.Modules.PrineTo.Core.PrineToProcess))
+				Assert.Throws<OperationCanceledException>(() => module.Process(new CancellationToken(true)));
 
 			Run(buyer);
 
