@@ -161,7 +161,10 @@ namespace Connector.Tests
 		[Fact]
 		public void The_settings_controls_show_the_settings_and_save_them()
 		{
-			EditAndSave(Account(Buyer, "buyer_controls"), typeof(DuckbillSettings), typeof(CalmelorSettings), typeof(SignBuyerTitleSettings), typeof(TalnerexSettings), typeof(Tele2Settings));
+			var account = Account(Buyer, "buyer_controls");
+			// A stored 0 days, below the spinner's minimum, still lets the control open.
+			Settings(account, new SignBuyerTitleSettings { MaxDayAllow = 0 });
+			EditAndSave(account, typeof(DuckbillSettings), typeof(CalmelorSettings), typeof(SignBuyerTitleSettings), typeof(TalnerexSettings), typeof(Tele2Settings));
 		}
 	}
 }
