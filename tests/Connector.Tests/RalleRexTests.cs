@@ -135,6 +135,7 @@ namespace Connector.Tests
 				Assert.StartsWith("Ecod: R", sent.Status);
 				Assert.Equal((string)ServerDocuments().Single(x => (string)x.Element("document-type") == "ORDERS").Element("tracking-id"), sent.TrackerID);
 				Assert.True(db.DocumentExist(sent.TrackerID));
+				Assert.EndsWith("sent\\order.xml", sent.FilePath);
 			}
 		}
 
