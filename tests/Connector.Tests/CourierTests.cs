@@ -336,7 +336,9 @@ INSERT INTO 'Courier_{withoutArchives}_Documents' VALUES (2, 'b.xml');", connect
 		{
 			var supplier = Supplier();
 			var name = PutUpd(supplier, "J11-1");
+			var deleted = PutUpd(supplier, "J11-2");
 			CourierEnvironment.Run(supplier);
+			File.Delete(Path.Combine(supplier.Upload.DocumentsStruct.Path, "Sent", deleted + ".xml"));
 
 			var buyer = CourierEnvironment.Account(CourierEnvironment.Buyer);
 			buyer.Sign.Enabled = buyer.Sign.Folder.DocumentsSubscription = true;
@@ -346,6 +348,8 @@ INSERT INTO 'Courier_{withoutArchives}_Documents' VALUES (2, 'b.xml');", connect
 			CourierEnvironment.Run(supplier);
 			var statuses = File.ReadAllText(Path.Combine(supplier.Upload.DocumentsStruct.Path, "Sent", name + "_statuses.xml"));
 			Assert.Contains("Accepted", statuses);
+			// The tracking of a document whose file was deleted stops without writing its statuses.
+			Assert.False(File.Exists(Path.Combine(supplier.Upload.DocumentsStruct.Path, "Sent", deleted + "_statuses.xml")));
 		}
 	}
 }
