@@ -303,21 +303,21 @@ INSERT INTO 'Courier_{withoutArchives}_Documents' VALUES (2, 'b.xml');", connect
 		public void A_structured_document_in_the_upload_folder_is_sent_and_moved_to_Sent()
 		{
 			var supplier = Supplier();
-			var name = PutUpd(supplier, "J9-1");
+			var name = PutUpd(supplier, "UPD-101");
 
 			CourierEnvironment.Run(supplier);
 
 			Assert.True(File.Exists(Path.Combine(supplier.Upload.DocumentsStruct.Path, "Sent", name + ".xml")));
 			var document = Find(CourierEnvironment.Account(CourierEnvironment.Buyer), name);
 			Assert.Equal("UPD_SF_DOP", document.DocumentTypeCode);
-			Assert.Equal("J9-1", document.Number);
+			Assert.Equal("UPD-101", document.Number);
 		}
 
 		[Fact]
 		public void A_sent_document_reaches_the_download_folder_of_the_receiver_with_its_ticket()
 		{
 			var supplier = Supplier();
-			var name = PutUpd(supplier, "J10-1");
+			var name = PutUpd(supplier, "UPD-102");
 			CourierEnvironment.Run(supplier);
 
 			var buyer = CourierEnvironment.Account(CourierEnvironment.Buyer);
@@ -326,7 +326,7 @@ INSERT INTO 'Courier_{withoutArchives}_Documents' VALUES (2, 'b.xml');", connect
 			CourierEnvironment.Run(buyer);
 
 			var downloaded = Path.Combine(buyer.Download.Document.Path, CourierEnvironment.SupplierInn, "Xml", name + ".xml");
-			Assert.Contains("J10-1", File.ReadAllText(downloaded, Encoding.GetEncoding(1251)));
+			Assert.Contains("UPD-102", File.ReadAllText(downloaded, Encoding.GetEncoding(1251)));
 			var id = Find(buyer, name).Id;
 			Assert.True(File.Exists(Path.Combine(buyer.Download.Ticket.Path, $"Извещение_{id}.xml")));
 		}
@@ -335,8 +335,8 @@ INSERT INTO 'Courier_{withoutArchives}_Documents' VALUES (2, 'b.xml');", connect
 		public void The_receiver_signs_a_document_by_subscription_and_the_sender_tracks_its_status()
 		{
 			var supplier = Supplier();
-			var name = PutUpd(supplier, "J11-1");
-			var deleted = PutUpd(supplier, "J11-2");
+			var name = PutUpd(supplier, "UPD-103");
+			var deleted = PutUpd(supplier, "UPD-104");
 			CourierEnvironment.Run(supplier);
 			File.Delete(Path.Combine(supplier.Upload.DocumentsStruct.Path, "Sent", deleted + ".xml"));
 

@@ -23,7 +23,7 @@ using Document = Syletro.Eds.Api.Document;
 namespace Connector.Tests
 {
 	/// <summary>
-	/// J25-J29: the client modules run by the Courier factories for an account of the local store, each
+	/// The client modules run by the Courier factories for an account of the local store, each
 	/// account with its own connector login (settings, tables), subscribed to its company's events where a test needs them.
 	/// </summary>
 	public class Modules012To016Tests

@@ -21,7 +21,7 @@ using Document = Syletro.Eds.Api.Document;
 namespace Connector.Tests
 {
 	/// <summary>
-	/// J30-J34: the client modules run by the Courier factories for an account of the local store. The accounts
+	/// The client modules run by the Courier factories for an account of the local store. The accounts
 	/// have their own connector logins (settings and tables); those that need events subscribe to their company's.
 	/// </summary>
 	public class Modules017To024Tests
