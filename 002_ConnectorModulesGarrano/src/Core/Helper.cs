@@ -95,8 +95,8 @@ namespace Connector.Modules.Garrano.Core
                     return;
                 }
 
-                // The target is a ProcessingError subfolder beside the file. File.Move does not
-                // create that folder, so it must already exist.
+                // The target is a ProcessingError subfolder beside the file. GetFreeFileName
+                // creates that folder when it is missing.
                 var processingError = Path.Combine(path, ProcessingError, file);
                 processingError = CommonHelper.GetFreeFileName(processingError);
                 File.Move(fullFileName, processingError);

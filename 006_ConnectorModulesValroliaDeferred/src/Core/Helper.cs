@@ -63,8 +63,7 @@ namespace Connector.Modules.Valrolia.Deferred.Core
         public static void MoveFileUnderProcessing(string fullFileName, string folder, string reason)
         {
             // The target is a subfolder next to the file, e.g. <day>\a.xml goes to
-            // <day>\Processed\a.xml. File.Move does not create that subfolder, so it must already
-            // exist.
+            // <day>\Processed\a.xml. GetFreeFileName creates that subfolder when it is missing.
             var filePath = Path.GetDirectoryName(fullFileName);
             // A missing file is not moved; only the reason is logged.
             if (filePath != null && File.Exists(fullFileName))

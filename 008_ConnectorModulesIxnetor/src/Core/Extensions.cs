@@ -49,8 +49,7 @@ namespace Connector.Modules.Ixnetor.Core
             }
             else
             {
-                // This assumes the ProcessingError subfolder already exists; File.Move will throw
-                // if it is missing.
+                // GetFreeFileName creates the ProcessingError subfolder when it is missing.
                 var path = Path.Combine(directory, ProcessingError, fileName);
                 // Picks a name that does not clash, so a second bad file with the same name does
                 // not stop the move.

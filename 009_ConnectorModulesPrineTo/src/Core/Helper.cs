@@ -69,8 +69,8 @@ namespace Connector.Modules.PrineTo.Core
                 var fileName = Path.GetFileName(fullFileName);
                 if (directoryName != null)
                 {
-                    // The ERROR folder sits next to the file; File.Move throws if that folder does
-                    // not exist, since nothing here creates it.
+                    // The ERROR folder sits next to the file; GetFreeFileName creates it when it is
+                    // missing.
                     var processingErrorFullName = Path.Combine(directoryName, ProcessingError, fileName);
                     // GetFreeFileName keeps an earlier failed file with the same name from
                     // blocking the move.

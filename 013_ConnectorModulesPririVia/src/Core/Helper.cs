@@ -23,8 +23,8 @@ namespace Connector.Modules.PririVia.Core
 
                 if (directoryPath != null)
                 {
-                    // File.Move throws if the subfolder does not exist. The error goes to the
-                    // caller.
+                    // GetFreeFileName creates the subfolder when it is missing. An error goes to
+                    // the caller.
                     var filePath = CommonHelper.GetFreeFileName(Path.Combine(directoryPath, folder, filename));
 
                     File.Move(fullFileName, filePath);

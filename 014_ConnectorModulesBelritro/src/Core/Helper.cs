@@ -69,8 +69,7 @@ namespace Connector.Modules.Belritro.Core
                     return;
                 }
 
-                // The ERROR subfolder is not created here, so File.Move throws if it does not
-                // exist yet.
+                // GetFreeFileName creates the ERROR subfolder when it does not exist yet.
                 var toMove = Path.Combine(sourceDir, ProcessingError, fileName);
                 // Picks a name that is not taken yet, so a second failure of the same file name
                 // does not clash with the first.

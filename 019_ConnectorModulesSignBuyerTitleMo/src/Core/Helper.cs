@@ -26,8 +26,8 @@ namespace Connector.Modules.SignBuyerTitleModule.Core
                 // File.Move.
                 newFullFileName = CommonHelper.GetFreeFileName(newFullFileName);
 
-                // File.Move fails if the target folder does not exist. That failure ends in the
-                // catch below.
+                // GetFreeFileName has created the target folder if it was missing. A failure
+                // ends in the catch below.
                 File.Move(fullFileName, newFullFileName);
 
                 if (writeMoveLog)

@@ -295,7 +295,7 @@ namespace Connector.Modules.Tele2Module.Core
       var fileName = Path.GetFileName(fullFileName);
       if (directoryName != null && File.Exists(fullFileName))
       {
-        // File.Move throws if this subfolder is missing. Process then stops the whole run.
+        // GetFreeFileName creates this subfolder when it is missing.
         var dest = Path.Combine(directoryName, success ? "Processed" : "ProcessingError", fileName);
         dest = CommonHelper.GetFreeFileName(dest);
         File.Move(fullFileName, dest);
