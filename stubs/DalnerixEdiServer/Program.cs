@@ -1,5 +1,5 @@
 // Stand-in for the Dalnerix EDI SOAP service (EDIWebService, namespace http://www.dalnerix.com/), written from the
-// project's callers (026_RalleRex: the EDIWebService proxy and the router); not the real service.
+// project's callers (RalleRex: the EDIWebService proxy and the router); not the real service.
 // Usage: DalnerixEdiServer.exe <port> <data folder>. Users: <data>/<login>/user.xml = <user><password/><iln/></user>,
 // their relations: <data>/<login>/relations.xml = <relation-response><relation>...</relation></relation-response>.
 // Documents sent through Send are kept in <data>/documents/<tracking-id>.xml and listed to the receiver (by ILN).

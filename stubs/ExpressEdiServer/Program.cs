@@ -1,5 +1,5 @@
 // Stand-in for the Express EDI ("СФЕРА EDI") SOAP service (namespace http://edi-express.zallavio.ru/), written from the
-// project's callers (021_ExpressPlatform: the proxies in ExpressEDI/Reference.cs and ExpressRouter); not the real service.
+// project's callers (ExpressPlatform: the proxies in ExpressEDI/Reference.cs and ExpressRouter); not the real service.
 // Usage: ExpressEdiServer.exe <port> <data folder>. Users: <data>/<login>/user.xml = <user><password/><iln/></user>,
 // their relations: <data>/<login>/relations.xml = <relation-response><relation>...</relation></relation-response>.
 // Documents sent through Send are kept in <data>/documents/<tracking-id>.xml and listed to the receiver (by ILN).

@@ -1,4 +1,4 @@
-// Stand-in for the update server, written from the project's callers (025_Service UpdateWatcherProcess); not the real server.
+// Stand-in for the update server, written from the project's callers (Service UpdateWatcherProcess); not the real server.
 // Usage: UpdateServer.exe <port> <data folder>. Each subfolder of the data folder named as a version (e.g. 24.2.0.0)
 // holds the files of that version; GET connectors/getversionlist lists them, GET connectors/getupdate/24_2_0_0 zips one.
 using System;
