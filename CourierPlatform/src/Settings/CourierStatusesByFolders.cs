@@ -13,7 +13,7 @@ namespace CourierPlatform.Settings
   /// </summary>
   public class CourierStatusesByFolders : Dictionary<DocumentFolder, DocumentStatus[]>, IXmlSerializable
   {
-    public XmlSchema GetSchema() => (XmlSchema) null;
+    public XmlSchema GetSchema() => null;
 
     public void ReadXml(XmlReader reader)
     {
