@@ -41,8 +41,8 @@ namespace Connector.Modules.Duckbill.Core
         };
 
         /// <summary>
-        /// Static, so the path written by the last LoadSettings call is shared by every instance
-        /// and is what EventProcessed saves to.
+        /// Per instance: the path written by this instance's LoadSettings, which EventProcessed
+        /// saves to.
         /// </summary>
         private string _settingPath;
 
