@@ -176,6 +176,9 @@ namespace Connector.Tests
 			Assert.StartsWith("Отклонен Коннектором: Иванов Иван", Comments(rejected).Single());
 			Assert.Equal(DocumentStatus.Sended, Seen(other).Item1.Status);
 			Directory.Delete(remote, true);
+			// The same server under a name whose stored key is another one is refused.
+			File.AppendAllLines(Path.Combine(Path.GetDirectoryName(typeof(ValroliaSettings).Assembly.Location), "Courier", "ValroliaKnownHosts.txt"), new[] { "localhost ssh-ed25519 " + Convert.ToBase64String(new byte[51]) });
+			Assert.StartsWith("Ошибка подключения к FTP", Connector.Modules.Valrolia.Core.FtpWeb.CheckFtpConnection(new ValroliaSettings { FtpAdress = "localhost", FtpUserName = SftpUser, FtpUserPassword = SftpPassword }));
 		}
 
 		[Fact]

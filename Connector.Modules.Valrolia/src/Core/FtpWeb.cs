@@ -14,6 +14,36 @@ namespace Connector.Modules.Valrolia.Core
     /// </summary>
     public static class FtpWeb
     {
+        private static readonly object KnownHostsLock = new object();
+
+        /// <summary>
+        /// The first key a server shows is stored in known_hosts form in Courier\ValroliaKnownHosts.txt;
+        /// later connections to that server are refused when it shows another key.
+        /// </summary>
+        private static SftpClient NewClient(ValroliaSettings setting)
+        {
+            var sftp = new SftpClient(setting.FtpAdress, 22, setting.FtpUserName, setting.FtpUserPassword);
+            sftp.HostKeyReceived += (sender, e) =>
+            {
+                var folder = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "Courier");
+                var knownHosts = Path.Combine(folder, "ValroliaKnownHosts.txt");
+                var line = $"{setting.FtpAdress} {e.HostKeyName} {Convert.ToBase64String(e.HostKey)}";
+                lock (KnownHostsLock)
+                {
+                    var known = File.Exists(knownHosts)
+                        ? File.ReadAllLines(knownHosts).Where(x => x.Split(' ')[0] == setting.FtpAdress).ToList()
+                        : new List<string>();
+                    if (!known.Any())
+                    {
+                        Directory.CreateDirectory(folder);
+                        File.AppendAllLines(knownHosts, new[] { line });
+                    }
+                    e.CanTrust = !known.Any() || known.Contains(line);
+                }
+            };
+            return sftp;
+        }
+
         /// <summary>
         /// Moves a remote file into a subfolder of the working folder; any failure is logged and
         /// swallowed, so the caller cannot tell whether the move happened.
@@ -22,7 +52,7 @@ namespace Connector.Modules.Valrolia.Core
         {
             try
             {
-                using (var sftp = new SftpClient(setting.FtpAdress, 22, setting.FtpUserName, setting.FtpUserPassword))
+                using (var sftp = NewClient(setting))
                 {
                     sftp.Connect();
                     if (sftp.IsConnected)
@@ -80,7 +110,7 @@ namespace Connector.Modules.Valrolia.Core
             var files = new List<string>();
             try
             {
-                using (var sftp = new SftpClient(setting.FtpAdress, 22, setting.FtpUserName, setting.FtpUserPassword))
+                using (var sftp = NewClient(setting))
                 {
                     sftp.Connect();
                     if (sftp.IsConnected)
@@ -128,7 +158,7 @@ namespace Connector.Modules.Valrolia.Core
             System.Xml.XmlDocument xml = null;
             try
             {
-                using (var sftp = new SftpClient(setting.FtpAdress, 22, setting.FtpUserName, setting.FtpUserPassword))
+                using (var sftp = NewClient(setting))
                 {
                     sftp.Connect();
                     if (sftp.IsConnected)
@@ -172,7 +202,7 @@ namespace Connector.Modules.Valrolia.Core
             string res;
             try
             {
-                using (var sftp = new SftpClient(setting.FtpAdress, 22, setting.FtpUserName, setting.FtpUserPassword))
+                using (var sftp = NewClient(setting))
                 {
                     sftp.Connect();
                     res = sftp.IsConnected
