@@ -115,13 +115,13 @@ namespace CourierPlatform.Core.Courier
                                 // sit in the ticket folder.
                                 var signatureFileName = Path.Combine(ticketPath, $"{Path.GetFileNameWithoutExtension(sobsFileName)}.sgn");
                                 var ticketFileName = Path.Combine(ticketPath, $"{Path.GetFileNameWithoutExtension(sobsFileName)}.xml");
-                                // The signature may be stored as Base64 text or as raw bytes, and
-                                // it is checked before it is read. This read is outside the try,
-                                // so a missing signature file ends the whole run, not just this
-                                // card.
-                                var sig = Helper.CheckBase64(signatureFileName) ? Helper.ReadSqnFileContent(signatureFileName) : File.ReadAllBytes(signatureFileName);
                                 try
                                 {
+                                    // The signature may be stored as Base64 text or as raw bytes,
+                                    // and it is checked before it is read. A missing or unreadable
+                                    // signature file is handled by the catch below, for this card
+                                    // alone.
+                                    var sig = Helper.CheckBase64(signatureFileName) ? Helper.ReadSqnFileContent(signatureFileName) : File.ReadAllBytes(signatureFileName);
                                     var signedContent = new SignedContent
                                     {
                                         Content = File.ReadAllBytes(ticketFileName),
