@@ -314,6 +314,23 @@ INSERT INTO 'Courier_{withoutArchives}_Documents' VALUES (2, 'b.xml');", connect
 		}
 
 		[Fact]
+		public void An_attribute_in_a_file_name_keeps_its_whole_value()
+		{
+			var folder = CourierEnvironment.Folder("by-name");
+			var file = Path.Combine(folder, $"{CourierEnvironment.BuyerCode}__N-1__01022024__NONFORMALIZED__12AB.pdf");
+			File.WriteAllText(file, "x");
+			using (var wrapper = CourierEnvironment.Wrapper(CourierEnvironment.Supplier))
+			{
+				var document = new CourierPlatform.Core.Courier.Upload.NotStructLocalDocumentByName(file,
+					new Connector.Common.Settings.UploadSettings.NotStructByNameFolder { Path = folder, Mask = "{ReceiverId}__{Number}__{Date}__{TypeCode}__{Attribute}" },
+					wrapper, new Connector.Common.Settings.UploadSettings.CourierUpload(folder));
+				Assert.True(document.CheckAndPrepare(out _));
+				var attribute = document.DocumentCard.Attributes.Single();
+				Assert.Equal((12L, "AB"), (attribute.Key, attribute.Value));
+			}
+		}
+
+		[Fact]
 		public void A_sent_document_reaches_the_download_folder_of_the_receiver_with_its_ticket()
 		{
 			var supplier = Supplier();

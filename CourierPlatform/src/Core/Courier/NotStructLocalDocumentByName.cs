@@ -186,9 +186,9 @@ namespace CourierPlatform.Core.Courier
                             }
                             break;
                         case NotStructMask.Attribute:
-                            // Splitting on a capital letter keeps the letter as a captured
-                            // separator: "12A" gives key 12 with value "A".
-                            var attrib = Regex.Split(value, "([A-Z])");
+                            // The captured separator runs from the first capital letter to the
+                            // end: "12AB" gives key 12 with value "AB".
+                            var attrib = Regex.Split(value, "([A-Z].*)");
                             date.Attributes.Add(new KeyValueObject { Key = int.Parse(attrib[0]), Value = attrib[1] });
                             break;
                         default:

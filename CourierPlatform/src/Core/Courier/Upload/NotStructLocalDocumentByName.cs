@@ -222,12 +222,12 @@ namespace CourierPlatform.Core.Courier.Upload
                                 CheckAndPrepareError = $"Строка [{fileNamePart}] не распознана как Relation для файла [{FullFileName}].";
                                 return null;
                             case NotStructByNameMask.Attribute:
-                                // The capturing group makes Regex.Split keep the separator, so
-                                // "12A" gives "12", "A" and "" and the key becomes 12 with value
-                                // "A"; any text after the first capital letter is dropped. A
+                                // The capturing group makes Regex.Split keep the separator, which
+                                // runs from the first capital letter to the end, so "12AB" gives
+                                // "12", "AB" and "" and the key becomes 12 with value "AB". A
                                 // missing number or letter throws and is reported by the inner
                                 // catch.
-                                var tStrings = Regex.Split(fileNamePart, "([A-Z])");
+                                var tStrings = Regex.Split(fileNamePart, "([A-Z].*)");
                                 result.Attributes.Add(new KeyValueObject(){Key = int.Parse(tStrings[0]), Value = tStrings[1]});
                                 break;
                             case NotStructByNameMask.MimeType:
