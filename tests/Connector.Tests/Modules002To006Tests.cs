@@ -177,7 +177,7 @@ namespace Connector.Tests
 			Assert.Equal(DocumentStatus.Sended, Seen(other).Item1.Status);
 			Directory.Delete(remote, true);
 			// The same server under a name whose stored key is another one is refused.
-			File.AppendAllLines(Path.Combine(Path.GetDirectoryName(typeof(ValroliaSettings).Assembly.Location), "Courier", "ValroliaKnownHosts.txt"), new[] { "localhost ssh-ed25519 " + Convert.ToBase64String(new byte[51]) });
+			File.AppendAllLines(Path.Combine(Connector.Common.Settings.StaticSettings.Paths.Courier, "ValroliaKnownHosts.txt"), new[] { "localhost ssh-ed25519 " + Convert.ToBase64String(new byte[51]) });
 			Assert.StartsWith("Ошибка подключения к FTP", Connector.Modules.Valrolia.Core.FtpWeb.CheckFtpConnection(new ValroliaSettings { FtpAdress = "localhost", FtpUserName = SftpUser, FtpUserPassword = SftpPassword }));
 		}
 

@@ -17,7 +17,7 @@ namespace Connector.Modules.Valrolia.Core
         private static readonly object KnownHostsLock = new object();
 
         /// <summary>
-        /// The first key a server shows is stored in known_hosts form in Courier\ValroliaKnownHosts.txt;
+        /// The first key a server shows is stored in known_hosts form in the program's Courier\ValroliaKnownHosts.txt;
         /// later connections to that server are refused when it shows another key.
         /// </summary>
         private static SftpClient NewClient(ValroliaSettings setting)
@@ -25,8 +25,7 @@ namespace Connector.Modules.Valrolia.Core
             var sftp = new SftpClient(setting.FtpAdress, 22, setting.FtpUserName, setting.FtpUserPassword);
             sftp.HostKeyReceived += (sender, e) =>
             {
-                var folder = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "Courier");
-                var knownHosts = Path.Combine(folder, "ValroliaKnownHosts.txt");
+                var knownHosts = Path.Combine(Common.Settings.StaticSettings.Paths.Courier, "ValroliaKnownHosts.txt");
                 var line = $"{setting.FtpAdress} {e.HostKeyName} {Convert.ToBase64String(e.HostKey)}";
                 lock (KnownHostsLock)
                 {
@@ -35,7 +34,6 @@ namespace Connector.Modules.Valrolia.Core
                         : new List<string>();
                     if (!known.Any())
                     {
-                        Directory.CreateDirectory(folder);
                         File.AppendAllLines(knownHosts, new[] { line });
                     }
                     e.CanTrust = !known.Any() || known.Contains(line);
